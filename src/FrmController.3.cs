@@ -1,4 +1,3 @@
-using avitest04.FrameChart;
 
 namespace avitest04
 {

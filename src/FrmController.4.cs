@@ -14,7 +14,12 @@ namespace avitest04
         /// Reads key,value lines into the fields of w. Keys match case-sensitively, unknown keys
         /// are ignored, and fields with no line in the file keep their current values.
         /// </summary>
-        private void ParseFCSFile(WaveForm w, string filePath)
+        private void ParseFCSFile(WaveForm w, string filePath) => ParseFCS(w, new StreamReader(filePath, Encoding.UTF8));
+
+        /// <summary>
+        /// The same key mapping for any reader of key,value lines; the reader is closed at the end.
+        /// </summary>
+        internal void ParseFCS(WaveForm w, StreamReader source)
         {
             var mapping = new Dictionary<string, Action<string>>
             {
@@ -36,8 +41,8 @@ namespace avitest04
                 ["BackgColor"] = v => w._backgColor = Color.FromArgb(int.Parse(v)),
                 ["TickColor"] = v => w._tickColor = Color.FromArgb(int.Parse(v)),
                 ["SkipRow"] = v => w._skipRow = int.Parse(v),
-                ["Legend0"] = v => w._legends[0] = v,
-                ["Legend1"] = v => w._legends[1] = v,
+                ["Legend1"] = v => w._legends[0] = v,
+                ["Legend2"] = v => w._legends[1] = v,
                 ["Legend3"] = v => w._legends[2] = v,
                 ["Legend4"] = v => w._legends[3] = v,
                 ["Legend5"] = v => w._legends[4] = v,
@@ -66,7 +71,7 @@ namespace avitest04
                 mapping[$"UseY2_{idx + 1}"] = v => w._y2Axes[idx] = bool.Parse(v);
             }
 
-            using (var sr = new StreamReader(filePath, Encoding.UTF8))
+            using (var sr = source)
             {
                 int lineCount = 300; // Limit lines to first 300 only
                 // Blank lines count toward the 300-line limit too, because the counter is

@@ -225,13 +225,15 @@ namespace avitest04
             }
         }
 
+        public const string AppTitle = "XForm Viewer";
+
         private void updateTitle()
         {
             // The default project name shows the application title instead.
             if (projectName == "New Project")
             {
-                this.Text = "XForm Viewer";
-                tb.Text = "XForm Viewer";
+                this.Text = AppTitle;
+                tb.Text = AppTitle;
                 return;
             }
             this.Text = projectName;
@@ -478,7 +480,7 @@ namespace avitest04
             fM.CheckCpform();
             // A new movie is shown at the current controller time so that it matches the others
             // right away.
-            fM.RefreshFrame(ControllerTime);
+            fM.RefreshFrame(fM.triggerFrame + ControllerTime * fM.frameRate / 10000);
         }
         #endregion
 
@@ -1053,33 +1055,34 @@ namespace avitest04
             f.w = 29;
 
             int spacer = 5;
+            var row = (f.y, f.w);
 
             // Modes 0 and 1 use the narrow controller width, and modes 2 and 3 use the wide width.
             if (mode == 0) // Simple view
             {
                 Size = new Size(cControllerNarrowWidth, cCtrlHeight); // width, height
-                DisplayControls(f, PbxStop, PbxPlayForward, spacer, PbxFirstFrame, PbxPrev20Frame, PbxPrevFrame, PbxTriggerFrame, PbxNextFrame, PbxLastFrame);
+                ArrangeInRow(new object[] { PbxStop, PbxPlayForward, spacer, PbxFirstFrame, PbxPrev20Frame, PbxPrevFrame, PbxTriggerFrame, PbxNextFrame, PbxLastFrame }, ref row);
             }
             else if (mode == 1)
             {
                 Size = new Size(cControllerNarrowWidth, cCtrlHeight); // width, height
-                DisplayControls(f, PbxStop, PbxPlayForward, spacer * 2, PbxFirstFrame, spacer, PbxPrevFrame, PbxTriggerFrame, PbxNextFrame
-                    , spacer * 2, PbxProportionalShrink, PbxProportionalEnlarge);
+                ArrangeInRow(new object[] { PbxStop, PbxPlayForward, spacer * 2, PbxFirstFrame, spacer, PbxPrevFrame, PbxTriggerFrame, PbxNextFrame
+                    , spacer * 2, PbxProportionalShrink, PbxProportionalEnlarge }, ref row);
             }
             else if (mode == 2) // Expert view
             {
                 Size = new Size(cControllerWideWidth, cCtrlHeight); // width, height
-                DisplayControls(f, PbxStop, PbxPlayForward, spacer * 2, PbxFirstFrame, spacer, PbxPrevFrame, PbxTriggerFrame, PbxNextFrame
+                ArrangeInRow(new object[] { PbxStop, PbxPlayForward, spacer * 2, PbxFirstFrame, spacer, PbxPrevFrame, PbxTriggerFrame, PbxNextFrame
                     , spacer * 2, PbxProportionalShrink, PbxProportionalEnlarge
-                    , spacer * 2, PbxGotoLoopStart, PbxLoopStart, PbxLoopPlay, PbxLoopEnd);
+                    , spacer * 2, PbxGotoLoopStart, PbxLoopStart, PbxLoopPlay, PbxLoopEnd }, ref row);
             }
             else if (mode == 3)
             {
                 Size = new Size(cControllerWideWidth, cCtrlHeight); // width, height
-                DisplayControls(f, PbxStop, PbxPlayForward, spacer, PbxFirstFrame, PbxPrev20Frame, PbxPrev10Frame, PbxPrevFrame, PbxTriggerFrame, PbxNextFrame, spacer
+                ArrangeInRow(new object[] { PbxStop, PbxPlayForward, spacer, PbxFirstFrame, PbxPrev20Frame, PbxPrev10Frame, PbxPrevFrame, PbxTriggerFrame, PbxNextFrame, spacer
                     , PbxGotoLoopStart, PbxLoopStart, PbxLoopPlay, PbxLoopEnd
                     , spacer
-                    , PbxProportionalShrink, PbxProportionalEnlarge);
+                    , PbxProportionalShrink, PbxProportionalEnlarge }, ref row);
             }
 
             // Refresh is called only on visible buttons, so text drawn on them is repainted after

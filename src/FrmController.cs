@@ -3,8 +3,6 @@ using System.Windows.Forms;
 using System.Drawing;
 using System.Collections.Generic;
 
-using XFormViewer;
-
 namespace avitest04
 {
 	public partial class FrmController : Form
@@ -77,7 +75,6 @@ namespace avitest04
 		/// </summary>
 		public static int TmpLargeStep = 8;
 		public static bool TmpLargeCounter;
-		public static bool largeCounter;
         public static bool TmpTrackBar;
         public static bool mainTrackBar; //added 230630
         public static int MaxCorners;
@@ -262,7 +259,7 @@ public static int ControllerTop;
 		private System.Windows.Forms.Timer tmrAddFiles;
 		private ToolStripSeparator toolStripSeparator10;
 		private ToolStripMenuItem aboutFVMenu;
-		private ToolStripMenuItem tsmiLargeCounter;
+		private ToolStripMenuItem tmsiLargeCounter;
 		internal ToolStripMenuItem MenuShowClosedVideo;
 		public System.Windows.Forms.Timer waveFormTimer;
 		private ToolStripSeparator toolStripSeparator11;

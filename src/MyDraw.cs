@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 
-namespace avitest04
+namespace avitest04.Utilities
 {
     internal static class MyDraw
     {

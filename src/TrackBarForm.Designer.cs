@@ -80,7 +80,7 @@ partial class TrackBarForm
         // 
         IndicatorPict.Anchor = AnchorStyles.Top;
         IndicatorPict.BackColor = Color.Transparent;
-        IndicatorPict.BackgroundImage = (Image)resources.GetObject("IndicatorPict.BackgroundImage");
+        IndicatorPict.BackgroundImage = Properties.Resources.Indicator;
         IndicatorPict.BackgroundImageLayout = ImageLayout.None;
         IndicatorPict.Location = new Point(199, 21);
         IndicatorPict.Margin = new Padding(3, 4, 3, 4);
@@ -282,7 +282,6 @@ partial class TrackBarForm
         Icon = (Icon)resources.GetObject("$this.Icon");
         Margin = new Padding(3, 4, 3, 4);
         MaximizeBox = false;
-        MdiChildrenMinimizedAnchorBottom = false;
         MinimizeBox = false;
         Name = "TrackBarForm";
         ShowInTaskbar = false;

@@ -424,8 +424,8 @@ namespace avitest04
                     // Values are clamped to the axis range first, so off-scale data runs along the
                     // frame edge instead of leaving it.
                     points.Add(new Point(
-                        XValueToPixel(Math.Clamp(plot.X, _xMinValue, _xMaxValue)),
-                        YValueToPixel(Math.Clamp(plot.Y, yMinValue, yMaxValue), yMinValue, yMaxValue)
+                        XValueToPixel(Math.Min(Math.Max(plot.X, _xMinValue), _xMaxValue)),
+                        YValueToPixel(Math.Min(Math.Max(plot.Y, yMinValue), yMaxValue), yMinValue, yMaxValue)
                     ));
                 }
 
@@ -879,7 +879,7 @@ namespace avitest04
             }
         }
 
-        public void SaveChart()
+        public void SaveChart(TextWriter? target = null)
         {
             avitest04.Utilities.ChartSaveHelper.SaveChart(
                 this, _csvFilePath, _xMinValue, _xMaxValue, _xTics, _yMinValue, _yMaxValue, _yTics,
@@ -888,7 +888,7 @@ namespace avitest04
                 _lineTColumns[0], _lineTColumns[1], _lineTColumns[2], _lineTColumns[3], _lineTColumns[4],
                 _lineXColumns[0], _lineXColumns[1], _lineXColumns[2], _lineXColumns[3], _lineXColumns[4],
                 _lineYColumns[0], _lineYColumns[1], _lineYColumns[2], _lineYColumns[3], _lineYColumns[4],
-                _y2Axes[0], _y2Axes[1], _y2Axes[2], _y2Axes[3], _y2Axes[4], _timeUnit);
+                _y2Axes[0], _y2Axes[1], _y2Axes[2], _y2Axes[3], _y2Axes[4], _timeUnit, target);
         }
 
         private void WaveForm_DragEnter(object sender, DragEventArgs e)
@@ -1023,15 +1023,15 @@ namespace avitest04
                         _lineYColumns[i] = int.Parse(yCol);
                 }
 
-                if (settings.TryGetValue("Y2Axis1", out var y2Axis1Str))
+                if (settings.TryGetValue("UseY2_1", out var y2Axis1Str))
                     _y2Axes[0] = bool.Parse(y2Axis1Str);
-                if (settings.TryGetValue("Y2Axis2", out var y2Axis2Str))
+                if (settings.TryGetValue("UseY2_2", out var y2Axis2Str))
                     _y2Axes[1] = bool.Parse(y2Axis2Str);
-                if (settings.TryGetValue("Y2Axis3", out var y2Axis3Str))
+                if (settings.TryGetValue("UseY2_3", out var y2Axis3Str))
                     _y2Axes[2] = bool.Parse(y2Axis3Str);
-                if (settings.TryGetValue("Y2Axis4", out var y2Axis4Str))
+                if (settings.TryGetValue("UseY2_4", out var y2Axis4Str))
                     _y2Axes[3] = bool.Parse(y2Axis4Str);
-                if (settings.TryGetValue("Y2Axis5", out var y2Axis5Str))
+                if (settings.TryGetValue("UseY2_5", out var y2Axis5Str))
                     _y2Axes[4] = bool.Parse(y2Axis5Str);
 
                 if (settings.TryGetValue("TimeUnit", out string? timeUnitLoaded))

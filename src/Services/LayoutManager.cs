@@ -1,6 +1,5 @@
 using System.Drawing;
 using System.Windows.Forms;
-using avitest04.Models;
 
 namespace avitest04.Services
 {

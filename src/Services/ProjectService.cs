@@ -31,7 +31,8 @@ public static class ProjectService
         }
         if (hasWave)
         {
-            SaveWaveProject(controller, path);
+            // The charts go beside the project, where OpenProject looks for them.
+            SaveWaveProject(controller, Path.ChangeExtension(path, ".fwp"));
         }
     }
 

@@ -218,7 +218,7 @@ internal static class PathExtensions
     {
         if (string.IsNullOrEmpty(path)) return path;
         // Either separator counts, so a path ending in '/' is not given a second separator.
-        if (path.EndsWith(System.IO.Path.DirectorySeparatorChar) || path.EndsWith(System.IO.Path.AltDirectorySeparatorChar))
+        if (path.EndsWith(System.IO.Path.DirectorySeparatorChar.ToString()) || path.EndsWith(System.IO.Path.AltDirectorySeparatorChar.ToString()))
             return path;
         return path + System.IO.Path.DirectorySeparatorChar;
     }

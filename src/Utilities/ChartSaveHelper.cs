@@ -57,25 +57,15 @@ namespace avitest04.Utilities
             bool y2ax3,
             bool y2ax4,
             bool y2ax5,
-            string timeUnit
+            string timeUnit,
+            TextWriter? target = null
             )
         {
-            using var saveFileDialog = new SaveFileDialog();
-            saveFileDialog.FileName = "New File Name.fcs";
-            // TmpWorkFolder from FrmController picks the start folder; an empty value falls back
-            // to Documents.
-            saveFileDialog.InitialDirectory = (FrmController.TmpWorkFolder != "") ?
-                FrmController.TmpWorkFolder :
-                Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments);
-            saveFileDialog.Filter = "FCS File(*.fcs)|*.fcs|All Files(*.*)|*.*";
-            saveFileDialog.FilterIndex = 1;
-            saveFileDialog.Title = "Select Save File";
-            saveFileDialog.RestoreDirectory = true;
-
-            if (saveFileDialog.ShowDialog(owner) != DialogResult.OK)
+            // With a target the lines go there and no dialog is shown.
+            using var writer = target ?? OpenChartFile(owner);
+            if (writer == null)
                 return;
 
-            using var writer = new StreamWriter(saveFileDialog.FileName);
             // One "Key,value" line per setting. Values are written unescaped, so a comma in a path
             // or legend ends up inside the value field.
             writer.WriteLine("CsvPath," + csvFilePath);
@@ -124,12 +114,32 @@ namespace avitest04.Utilities
             writer.WriteLine("Line3YColum," + line3YColum);
             writer.WriteLine("Line4YColum," + line4YColum);
             writer.WriteLine("Line5YColum," + line5YColum);
-            writer.WriteLine("Y2ax1," + y2ax1);
-            writer.WriteLine("Y2ax2," + y2ax2);
-            writer.WriteLine("Y2ax3," + y2ax3);
-            writer.WriteLine("Y2ax4," + y2ax4);
-            writer.WriteLine("Y2ax5," + y2ax5);
+            writer.WriteLine("UseY2_1," + y2ax1);
+            writer.WriteLine("UseY2_2," + y2ax2);
+            writer.WriteLine("UseY2_3," + y2ax3);
+            writer.WriteLine("UseY2_4," + y2ax4);
+            writer.WriteLine("UseY2_5," + y2ax5);
             writer.WriteLine("TimeUnit," + timeUnit);
+        }
+
+        private static StreamWriter? OpenChartFile(IWin32Window owner)
+        {
+            using var saveFileDialog = new SaveFileDialog();
+            saveFileDialog.FileName = "New File Name.fcs";
+            // TmpWorkFolder from FrmController picks the start folder; an empty value falls back
+            // to Documents.
+            saveFileDialog.InitialDirectory = (FrmController.TmpWorkFolder != "") ?
+                FrmController.TmpWorkFolder :
+                Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments);
+            saveFileDialog.Filter = "FCS File(*.fcs)|*.fcs|All Files(*.*)|*.*";
+            saveFileDialog.FilterIndex = 1;
+            saveFileDialog.Title = "Select Save File";
+            saveFileDialog.RestoreDirectory = true;
+
+            if (saveFileDialog.ShowDialog(owner) != DialogResult.OK)
+                return null;
+
+            return new StreamWriter(saveFileDialog.FileName);
         }
     }
 }

@@ -11,7 +11,7 @@ namespace avitest04.Utilities
         /// <summary>
         /// Calculates optimal tic positions with approximately 5-10 divisions.
         /// </summary>
-        public static (float adjustedMin, float adjustedMax, int optimalTics) CalculateOptimalTics(float min, float max)
+        public static (float min, float max, int tics) CalculateOptimalTics(float min, float max)
         {
             // If max equals min the range is zero, Log10 of zero gives negative infinity and the
             // step becomes NaN, so no candidate wins and the inputs come back unchanged with 5
