@@ -182,6 +182,8 @@ namespace avitest04
             using (Mat shown = new Mat())
             {
                 Cv2.Resize(view, shown, new OpenCvSharp.Size(pictureBox1.Width, pictureBox1.Height));
+                // 32 bit, as Mono's GDI+ draws a 24 bit bitmap on screen as transparent.
+                Cv2.CvtColor(shown, shown, ColorConversionCodes.BGR2BGRA);
                 bitmap = BitmapConverter.ToBitmap(shown);
             }
             using (Graphics g = Graphics.FromImage(bitmap))

@@ -8,8 +8,8 @@ namespace avitest04.Services;
 public static class SessionService
 {
     /// <summary>
-    /// Takes only the first .que file found and only its first line; the file is deleted after
-    /// reading so it is not handled twice.
+    /// Takes the first line of the first .que file found; the rest of its lines are written back,
+    /// and the file is deleted once it is empty, so no line is handled twice.
     /// </summary>
     public static string? ProcessQueueFile(string? tmpWorkFolder)
     {
@@ -27,17 +27,17 @@ public static class SessionService
             }
 
             string queFile = queFiles[0];
-            string? queInfo;
-            using (StreamReader sr = new StreamReader(queFile, Encoding.UTF8))
-            {
-                queInfo = sr.ReadLine();
-            }
+            string[] lines = File.ReadAllLines(queFile, Encoding.UTF8);
+            string? queInfo = lines.FirstOrDefault();
 
             // A failed delete is ignored and the line is still returned, so the same file may be
             // read again later.
             try
             {
-                File.Delete(queFile);
+                if (lines.Length > 1)
+                    File.WriteAllLines(queFile, lines.Skip(1), Encoding.UTF8);
+                else
+                    File.Delete(queFile);
             }
             catch { }
 
