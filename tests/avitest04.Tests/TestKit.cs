@@ -63,6 +63,22 @@ internal static class TestKit
         Application.DoEvents();
     }
 
+    /// <summary>
+    /// Runs answer on the first modal form of type T that opens, once the loop is idle.
+    /// </summary>
+    public static void WhenShown<T>(Action<T> answer) where T : Form
+    {
+        EventHandler? onIdle = null;
+        onIdle = (s, e) =>
+        {
+            T? form = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible);
+            if (form == null) return;
+            Application.Idle -= onIdle;
+            answer(form);
+        };
+        Application.Idle += onIdle;
+    }
+
     public static object? Call(object target, string method, params object?[] args)
     {
         MethodInfo m = target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public)!;
@@ -73,12 +89,11 @@ internal static class TestKit
         (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)!.GetValue(target)!;
 
     /// <summary>
-    /// Mean blue value of the picture a movie window shows.
+    /// Blue value that a movie window shows away from the white square, which tells the frame.
     /// </summary>
-    public static double ShownBlue(frmMovie movie)
+    public static int ShownBlue(frmMovie movie)
     {
-        using var bitmap = new Bitmap(movie.pictureBox1.Image);
-        using Mat mat = OpenCvSharp.Extensions.BitmapConverter.ToMat(bitmap);
-        return Cv2.Mean(mat).Val0;
+        var image = (Bitmap)movie.pictureBox1.Image;
+        return image.GetPixel(image.Width * 3 / 4, image.Height * 3 / 4).B;
     }
 }
