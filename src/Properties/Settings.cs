@@ -12,6 +12,17 @@ namespace avitest04.Properties
 
         public static Settings Default => defaultInstance;
 
+        /// <summary>
+        /// Mono writes a value that is still at its default as empty, which a string setting
+        /// reads back as ""; assigning each loaded value first writes it out as it is.
+        /// </summary>
+        public override void Save()
+        {
+            foreach (SettingsPropertyValue value in PropertyValues)
+                value.PropertyValue = value.PropertyValue;
+            base.Save();
+        }
+
         [UserScopedSetting, DefaultSettingValue("480")]
         public int dWidth { get => (int)this[nameof(dWidth)]; set => this[nameof(dWidth)] = value; }
         [UserScopedSetting, DefaultSettingValue("360")]

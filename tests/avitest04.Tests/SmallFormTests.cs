@@ -8,7 +8,6 @@ public class SmallFormTests
     public void SaveSettingAsDefaultWritesTheDialogValuesThatANewSettingsReadsBack()
     {
         var c = TestKit.Controller();
-        int oldWidth = Settings.Default.dWidth;
         try
         {
             TestKit.WhenShown<frmDefaultSetting>(dialog =>
@@ -19,13 +18,15 @@ public class SmallFormTests
             TestKit.Call(c, "saveDefaultMenu_Click", c, EventArgs.Empty);
 
             Assert.Equal(512, FrmController.TmpWidth);
-            Assert.Equal(512, new Settings().dWidth);
+            var saved = new Settings();
+            Assert.Equal(512, saved.dWidth);
+            Assert.Equal(FrmController.timeUnit, saved.dTimeUnit);
         }
         finally
         {
-            FrmController.TmpWidth = oldWidth;
-            Settings.Default.dWidth = oldWidth;
-            Settings.Default.Save();
+            // The tests keep a settings file of their own; it goes back to the defaults.
+            Settings.Default.Reset();
+            FrmController.TmpWidth = Settings.Default.dWidth;
         }
     }
 
