@@ -782,6 +782,9 @@ namespace avitest04.Services
                     {
                         // H.264 で書き出し
                         writer.Open(savePath, FourCC.H264, FrmController.playbackSpeed, new OpenCvSharp.Size(exportWidth, exportHeight));
+                        // Without an H.264 encoder, MPEG-4 Part 2 writes the same .mp4.
+                        if (!writer.IsOpened())
+                            writer.Open(savePath, FourCC.MP4V, FrmController.playbackSpeed, new OpenCvSharp.Size(exportWidth, exportHeight));
                         if (!writer.IsOpened())
                         {
                             MessageBox.Show("Failed to create video file.", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
@@ -841,6 +844,9 @@ namespace avitest04.Services
                                 // VideoWriter は Mat を受け取る（OpenCvSharpの Bitmap -> Mat 変換を使用）
                                 using (Mat matFrame = BitmapConverter.ToMat(outBitmap))
                                 {
+                                    // The 32 bit bitmap gives four channels; the writer drops
+                                    // any frame that is not three-channel.
+                                    Cv2.CvtColor(matFrame, matFrame, ColorConversionCodes.BGRA2BGR);
                                     writer.Write(matFrame);
                                 }
                             }
