@@ -367,7 +367,7 @@ namespace avitest04
         /// </summary>
         private void frmMovie_KeyUp(object sender, KeyEventArgs e)
         {
-            FrmController? controller = Application.OpenForms.OfType<FrmController>().FirstOrDefault();
+            FrmController? controller = (FrmController?)Application.OpenForms["FrmController"];
             if (controller == null)
                 return;
 

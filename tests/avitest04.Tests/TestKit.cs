@@ -64,14 +64,15 @@ internal static class TestKit
     }
 
     /// <summary>
-    /// Runs answer on the first modal form of type T that opens, once the loop is idle.
+    /// Runs answer on the first modal form of type T (with that caption) that opens, once the
+    /// loop is idle.
     /// </summary>
-    public static void WhenShown<T>(Action<T> answer) where T : Form
+    public static void WhenShown<T>(Action<T> answer, string? caption = null) where T : Form
     {
         EventHandler? onIdle = null;
         onIdle = (s, e) =>
         {
-            T? form = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible);
+            T? form = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible && (caption == null || f.Text == caption));
             if (form == null) return;
             Application.Idle -= onIdle;
             answer(form);

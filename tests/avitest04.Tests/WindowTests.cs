@@ -1,0 +1,117 @@
+using Microsoft.Win32;
+
+namespace avitest04.Tests;
+
+public class WindowTests
+{
+    [Fact]
+    public void DuplicateAndRestoreClosedVideoOpenTheSameFileAgain()
+    {
+        var c = TestKit.Controller();
+        string path = TestKit.MakeVideo("dup.avi");
+        TestKit.Drop(c, path);
+        c.Movies[0].cA = 12;
+        FrmController.duplicateFormIndex = 0;
+        TestKit.Call(c, "duplicateVideoFileTMSI_Click", c, EventArgs.Empty);
+        TestKit.Call(c, "tmrAddFiles_Tick", c, EventArgs.Empty);
+        Assert.Equal(path, c.Movies[1].aviPath);
+        Assert.Equal(12, c.Movies[1].cA);
+        Assert.False(FrmController.duplicateVideo);
+
+        c.Movies[0].Close();
+        TestKit.Call(c, "MenuShowClosedVideo_Click", c, EventArgs.Empty);
+        Assert.Equal(path, c.Movies[2].aviPath);
+        Assert.True(c.Movies[2].Visible);
+        Assert.Empty(FrmController.deletedPath);
+    }
+
+    [Fact]
+    public void TrackBarAndLargeCounterFollowTheTime()
+    {
+        var c = TestKit.Controller();
+        TestKit.Drop(c, TestKit.MakeVideo("track.avi", frames: 30));
+        TestKit.Call(c, "showMainTrackMenu_Click", c, EventArgs.Empty);
+        TestKit.Call(c, "tmsiLargeCounter_Click", c, EventArgs.Empty);
+        try
+        {
+            Assert.True(FrmController.tb.Visible && FrmController.lc.Visible);
+            var indicator = TestKit.Field<PictureBox>(FrmController.tb, "IndicatorPict");
+            c.StepTriggerFrame();
+            int atStart = indicator.Left;
+            FrmController.ControllerTime = 6660;
+            c.RefreshAllFrames();
+            c.DrawCounter();
+            Assert.True(indicator.Left > atStart + 100);
+            Assert.Equal("666.0ms", FrmController.lc.counterDisplay.Text);
+
+            // Dragging the indicator to the middle of the bar moves the time there.
+            var back = TestKit.Field<PictureBox>(FrmController.tb, "backPanelPict");
+            Cursor.Position = back.PointToScreen(new Point(20 + 385 / 2, 10));
+            TestKit.Call(FrmController.tb, "IndicatorPict_MouseMove", indicator, new MouseEventArgs(MouseButtons.Left, 0, 0, 0, 0));
+            Assert.InRange(FrmController.ControllerTime, FrmController.maxEndTime / 2 - 400, FrmController.maxEndTime / 2 + 400);
+        }
+        finally
+        {
+            TestKit.Call(c, "showMainTrackMenu_Click", c, EventArgs.Empty);
+            TestKit.Call(c, "tmsiLargeCounter_Click", c, EventArgs.Empty);
+        }
+        Assert.False(FrmController.tb.Visible || FrmController.lc.Visible);
+    }
+
+    [Fact]
+    public void ExpertModeAndViewCycleChangeTheButtons()
+    {
+        var c = TestKit.Controller();
+        var loopPlay = TestKit.Field<PictureBox>(c, "PbxLoopPlay");
+        var prev10 = TestKit.Field<PictureBox>(c, "PbxPrev10Frame");
+        TestKit.Call(c, "simpleModeMenu_Click", c, EventArgs.Empty);
+        Assert.False(loopPlay.Visible);
+        Assert.Equal(305, c.Width);
+
+        TestKit.Call(c, "expertModeMenu_Click", c, EventArgs.Empty);
+        FrmController.viewModeExpert = 2;
+        TestKit.Call(c, "HandleCycleViewMode");
+        Assert.Equal(3, FrmController.viewModeExpert);
+        Assert.True(loopPlay.Visible && prev10.Visible);
+        Assert.Equal(435, c.Width);
+        TestKit.Call(c, "HandleCycleViewMode");
+        Assert.Equal(2, FrmController.viewModeExpert);
+        Assert.False(prev10.Visible);
+        TestKit.Call(c, "simpleModeMenu_Click", c, EventArgs.Empty);
+    }
+
+    [Fact]
+    public void CacheNowCachesWideDirtyMoviesAndCtrlUMarksThemAgain()
+    {
+        var c = TestKit.Controller();
+        TestKit.Drop(c, TestKit.MakeVideo("wide.avi", width: 320, height: 240), TestKit.MakeVideo("narrow.avi", width: 80, height: 60));
+        FrmController.tmpVideoThresh1 = 200;
+        frmMovie wide = c.Movies[0], narrow = c.Movies[1];
+
+        TestKit.Call(c, "MenuCacheNow_Click", c, EventArgs.Empty);
+        Assert.False(wide.dirty);
+        Assert.True(narrow.dirty);
+        Assert.True(File.Exists(Path.Combine(FrmController.TmpWorkFolder, ".TmpFormViewer", "0.mp4")));
+        Assert.False(File.Exists(Path.Combine(FrmController.TmpWorkFolder, ".TmpFormViewer", "1.mp4")));
+        Assert.True(TestKit.Field<bool>(wide, "usingCache"));
+
+        TestKit.Call(c, "HandleSetAllDirty");
+        Assert.True(wide.dirty);
+        Assert.False(TestKit.Field<bool>(wide, "usingCache"));
+        FrmController.tmpVideoThresh1 = 1280;
+    }
+
+    [Fact]
+    public void AssociateFileExtensionWritesThePerUserKeys()
+    {
+        using var dialog = new FileAssociateForm();
+        TestKit.Field<CheckBox>(dialog, "chkFVP").Checked = true;
+        TestKit.WhenShown<Form>(box => box.Close(), "Done");
+        TestKit.Call(dialog, "OkButton_Click", dialog, EventArgs.Empty);
+
+        using var key = Registry.CurrentUser.OpenSubKey(@"Software\Classes\FVProjectFile\shell\open\command");
+        Assert.EndsWith("\"%1\"", (string)key!.GetValue(""));
+        using var ext = Registry.CurrentUser.OpenSubKey(@"Software\Classes\.fvp");
+        Assert.Equal("FVProjectFile", ext!.GetValue(""));
+    }
+}
