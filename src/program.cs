@@ -45,7 +45,7 @@ namespace avitest04
 
             // The current process is always counted, so more than one match means another instance
             // is already running and will read the queue written above.
-            if (Process.GetProcessesByName(Process.GetCurrentProcess().ProcessName).Length > 1) {
+            if (Process.GetProcessesByName(Process.GetCurrentProcess().ProcessName).Length > 1 || OtherMonoInstanceRuns()) {
                 //起動していたら何もしない
                 return;
             }
@@ -55,6 +55,21 @@ namespace avitest04
             Application.Run(new FrmController());
         }
 
+
+        /// <summary>
+        /// Under Mono another instance is listed by the runtime's name (mono-sgen), with this
+        /// program's file among its modules.
+        /// </summary>
+        static bool OtherMonoInstanceRuns()
+        {
+            int me = Process.GetCurrentProcess().Id;
+            string exe = Path.GetFileName(typeof(program).Assembly.Location);
+            return Process.GetProcesses().Where(p => p.Id != me && p.ProcessName.StartsWith("mono")).Any(p =>
+            {
+                try { return p.Modules.Cast<ProcessModule>().Any(m => m.ModuleName == exe); }
+                catch { return false; }
+            });
+        }
 
         //end program
     }
