@@ -73,6 +73,33 @@ public class MovieWindowTests
     }
 
     [Fact]
+    public void WheelZoomRotateAndPanChangeThePictureAndWideVideosWaitForTheWheelToStop()
+    {
+        var c = TestKit.Controller();
+        TestKit.Drop(c, TestKit.MakeVideo("zoom.avi", width: 320, height: 240), TestKit.MakeVideo("wide.avi", width: 640, height: 240));
+        frmMovie movie = c.Movies[0], wide = c.Movies[1];
+        FrmController.tmpVideoThresh1 = 400;
+        movie.RefreshFrame(0);
+        Color corner = ((Bitmap)movie.pictureBox1.Image).GetPixel(20, 20);   // inside the white square
+
+        TestKit.Call(c, "HandleZoom", 20.0);   // wheel down zooms out
+        Assert.Equal(0.8, movie.cR, 3);
+        Assert.NotEqual(corner, ((Bitmap)movie.pictureBox1.Image).GetPixel(20, 20));
+        TestKit.Call(c, "HandleRotate", -10.0);
+        Assert.Equal(10, movie.cA);
+        TestKit.Call(c, "HandlePanMovies", true, 20);
+        Assert.Equal(16, movie.oX);
+
+        // The wide movie is redrawn once by its timer, not at every notch.
+        Assert.True(wide.pendingScale && wide.pendingRotate && wide.interactionTimer.Enabled);
+        Image before = wide.pictureBox1.Image;
+        TestKit.Call(wide, "interactionTimer_Tick", wide, EventArgs.Empty);
+        Assert.False(wide.pendingScale || wide.pendingRotate || wide.interactionTimer.Enabled);
+        Assert.NotSame(before, wide.pictureBox1.Image);
+        FrmController.tmpVideoThresh1 = 1280;
+    }
+
+    [Fact]
     public void ClosedMovieGoesToDeletedPathButAClearedProjectDoesNot()
     {
         var c = TestKit.Controller();
