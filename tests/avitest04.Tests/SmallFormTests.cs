@@ -8,6 +8,9 @@ public class SmallFormTests
     public void SaveSettingAsDefaultWritesTheDialogValuesThatANewSettingsReadsBack()
     {
         var c = TestKit.Controller();
+        // The dialog's work folder also goes to this file, which a later start reads.
+        string info = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "XFormViwer.info");
+        string oldInfo = File.ReadAllText(info);
         try
         {
             TestKit.WhenShown<frmDefaultSetting>(dialog =>
@@ -27,6 +30,7 @@ public class SmallFormTests
             // The tests keep a settings file of their own; it goes back to the defaults.
             Settings.Default.Reset();
             FrmController.TmpWidth = Settings.Default.dWidth;
+            File.WriteAllText(info, oldInfo);
         }
     }
 
