@@ -26,6 +26,23 @@ public class WindowTests
     }
 
     [Fact]
+    public void XOnTwoMoviesSwapsTheirPlaces()
+    {
+        var c = TestKit.Controller();
+        TestKit.Drop(c, TestKit.MakeVideo("s1.avi"), TestKit.MakeVideo("s2.avi", width: 120, height: 120));
+        frmMovie first = c.Movies[0], second = c.Movies[1];
+        Rectangle a = first.Bounds, b = second.Bounds;
+
+        TestKit.Call(first, "frmMovie_KeyUp", first, new KeyEventArgs(Keys.X));
+        Assert.Equal(a, first.Bounds);
+        TestKit.Call(second, "frmMovie_KeyUp", second, new KeyEventArgs(Keys.X));
+        Assert.Equal(b.Location, first.Location);
+        Assert.Equal(a.Location, second.Location);
+        Assert.Equal(-1, FrmController.xMovieSrcIndex);
+        Assert.False(FrmController.isCopied);
+    }
+
+    [Fact]
     public void TrackBarAndLargeCounterFollowTheTime()
     {
         var c = TestKit.Controller();
