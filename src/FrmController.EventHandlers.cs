@@ -480,7 +480,7 @@ namespace avitest04
             fM.CheckCpform();
             // A new movie is shown at the current controller time so that it matches the others
             // right away.
-            fM.RefreshFrame(fM.triggerFrame + ControllerTime * fM.frameRate / 10000);
+            fM.RefreshFrame(fM.triggerFrame + (int)Math.Round(ControllerTime * fM.frameRate / 10000.0));
         }
         #endregion
 
@@ -620,7 +620,7 @@ namespace avitest04
 
         private void timer2_Tick(object sender, EventArgs e) // PlayBackward
         {
-            if (ControllerTime < CheckMinStartTime())
+            if (ControllerTime <= CheckMinStartTime())
             {
                 timer2.Enabled = false;
             }
@@ -630,9 +630,9 @@ namespace avitest04
         private void timer3_Tick(object sender, EventArgs e) // PlayLoop
         {
             StepFwd(1);
-            // The loop wraps only after stepping past the end, so the end frame is shown before
-            // the jump back to the loop start.
-            if (ControllerTime > loopEndTime)
+            // The loop wraps once a step reaches or passes the end (StepFwd stops at the clip's
+            // end), after that step has drawn its frame.
+            if (ControllerTime >= loopEndTime)
             {
                 ControllerTime = loopStartTime;
             }
@@ -658,7 +658,7 @@ namespace avitest04
                 if (ControllerTime % intervalFrame < intervalFrame)
                 {
                     // Step 5: Update the frame
-                    fM.RefreshFrame(triggerFrame + ControllerTime * frameRate / 10000);
+                    fM.RefreshFrame(triggerFrame + (int)Math.Round(ControllerTime * frameRate / 10000.0));
                 }
             }
 

@@ -821,7 +821,7 @@ namespace avitest04.Services
                                 long currentTick = t;
                                 // Times are in tenths of a millisecond. Example: t = 10000 at 30
                                 // fps gives triggerFrame + 30.
-                                int frameIndex = movie.triggerFrame + (int)(currentTick * movie.frameRate / 10000);
+                                int frameIndex = movie.triggerFrame + (int)Math.Round(currentTick * movie.frameRate / 10000.0);
 
                                 movie.RefreshFrame(frameIndex);
 

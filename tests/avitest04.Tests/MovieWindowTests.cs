@@ -23,18 +23,18 @@ public class MovieWindowTests
         var c = TestKit.Controller();
         TestKit.Drop(c, TestKit.MakeVideo("long.avi", frames: 30), TestKit.MakeVideo("short.avi", frames: 10));
         frmMovie first = c.Movies[0], second = c.Movies[1];
-        second.triggerFrame = 4;
+        second.triggerFrame = 2;
         second.frameRate = 60;
 
         FrmController.ControllerTime = 0;
-        TestKit.Call(c, "StepFwd", 3);   // 3 steps of 33.3 ms
+        TestKit.Call(c, "StepFwd", 3);   // 3 steps of 33.3 ms, the nearest frames
         Assert.Equal(999, FrmController.ControllerTime);
-        Assert.Equal(2, first.currentFrame);
-        Assert.Equal(4 + 999 * 60 / 10000, second.currentFrame);
+        Assert.Equal(3, first.currentFrame);
+        Assert.Equal(2 + 6, second.currentFrame);
 
         TestKit.Call(c, "StepFwd", 40);
         Assert.Equal(c.CheckMaxEndTime(), FrmController.ControllerTime);
-        Assert.Equal(FrmController.ControllerTime * 30 / 10000, first.currentFrame);
+        Assert.Equal(29, first.currentFrame);
         Assert.Equal(9, second.currentFrame);
         Assert.InRange(TestKit.ShownBlue(second), 8 * 9 - 10, 8 * 9 + 10);
     }

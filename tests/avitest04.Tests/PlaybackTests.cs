@@ -23,10 +23,12 @@ public class PlaybackTests
         Tick(c, "timer1", 40);
         Assert.False(timer1.Enabled);
         Assert.Equal(c.CheckMaxEndTime(), FrmController.ControllerTime);
-        Assert.Equal(FrmController.ControllerTime * 30 / 10000, c.Movies[0].currentFrame);
+        Assert.Equal(29, c.Movies[0].currentFrame);   // the last frame
 
+        c.PlayBackwardExec();
         Tick(c, "timer2", 40);
         Assert.Equal(0, FrmController.ControllerTime);
+        Assert.False(TestKit.Field<System.Windows.Forms.Timer>(c, "timer2").Enabled);
 
         FrmController.loopStartTime = 999;
         FrmController.loopEndTime = 1998;
@@ -35,7 +37,12 @@ public class PlaybackTests
         Assert.Equal(999, FrmController.ControllerTime);
         Tick(c, "timer3", 2);
         Assert.Equal(1665, FrmController.ControllerTime);
-        Assert.Equal(4, c.Movies[0].currentFrame);
+        Assert.Equal(5, c.Movies[0].currentFrame);
+
+        // A loop end on the clip's last frame still goes round.
+        FrmController.loopEndTime = FrmController.ControllerTime = c.CheckMaxEndTime();
+        Tick(c, "timer3", 1);
+        Assert.Equal(999, FrmController.ControllerTime);
     }
 
     [Fact]
@@ -97,11 +104,12 @@ public class PlaybackTests
         TestKit.Drop(c, TestKit.MakeVideo("wheel.avi", frames: 30));
         TestKit.Call(c, "FrmController_MouseWheel", c, new MouseEventArgs(MouseButtons.None, 0, 0, 0, -120));
         Assert.Equal(333, FrmController.ControllerTime);
+        Assert.Equal(1, c.Movies[0].currentFrame);
         TestKit.Call(c, "FrmController_KeyUp", c, new KeyEventArgs(Keys.Down));
         Assert.Equal(333 + 8 * 333, FrmController.ControllerTime);
-        Assert.Equal(8, c.Movies[0].currentFrame);
+        Assert.Equal(9, c.Movies[0].currentFrame);
         TestKit.Call(c.Movies[0], "frmMovie_KeyUp", c.Movies[0], new KeyEventArgs(Keys.Left));
         Assert.Equal(8 * 333, FrmController.ControllerTime);
-        Assert.Equal(7, c.Movies[0].currentFrame);
+        Assert.Equal(8, c.Movies[0].currentFrame);
     }
 }
