@@ -15,22 +15,22 @@ namespace avitest04
 {
     public partial class FrmController : Form
     {
-        private void SetPlaybackSpeed(int speed)
+        public void SetPlaybackSpeed(int speed)
         {
             ClearFpsMenu();
 
-            // The keys must match the speeds passed by the click handlers below. An unknown value
-            // checks Moderate but does not change playbackSpeed.
-            var speedToMenu = new Dictionary<int, ToolStripMenuItem>
+            // The keys and intervals must match those passed by the click handlers below. An
+            // unknown value checks Moderate but changes neither playbackSpeed nor the timers.
+            var speedToMenu = new Dictionary<int, (ToolStripMenuItem menu, int interval)>
             {
-                { 5, pbsSlowMenu },
-                { cPanS, pbsModerateMenu },
-                { 20, pbsFastMenu },
-                { 30, pbsMaxMenu }
+                { 5, (pbsSlowMenu, 240) },
+                { cPanS, (pbsModerateMenu, 120) },
+                { 20, (pbsFastMenu, 30) },
+                { 30, (pbsMaxMenu, 5) }
             };
 
             if (speedToMenu.TryGetValue(speed, out var selected))
-                selected.Checked = true;
+                SetPlaybackSpeed(speed, selected.interval, selected.menu);
             else
                 pbsModerateMenu.Checked = true; // default fallback
         }
@@ -888,6 +888,7 @@ namespace avitest04
         {
             frmDefaultSetting frmSetDlg = new frmDefaultSetting();
             frmSetDlg.ShowDialog();
+            SetPlaybackSpeed(playbackSpeed);
 
             Settings.Default.dWidth = TmpWidth;
             Settings.Default.dHeight = TmpHeight;

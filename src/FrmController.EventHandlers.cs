@@ -70,6 +70,7 @@ namespace avitest04
             stepTime = AppSettings.StepTime;
 
             playbackSpeed = AppSettings.PlayBackSpeed;
+            SetPlaybackSpeed(playbackSpeed);
             tmpPlaybackSpeed = AppSettings.PlayBackSpeed;
 
             timeUnit = AppSettings.TimeUnit;

@@ -619,22 +619,26 @@ public partial class TrackBarForm : Form
 
     private void CmSlow_Click(object sender, EventArgs e)
     {
-        FrmController.playbackSpeed = 5;
+        FrmController? frmController = (FrmController?)Application.OpenForms["FrmController"];
+        frmController?.SetPlaybackSpeed(5);
     }
 
     private void CmModerate_Click(object sender, EventArgs e)
     {
-        FrmController.playbackSpeed = 10;
+        FrmController? frmController = (FrmController?)Application.OpenForms["FrmController"];
+        frmController?.SetPlaybackSpeed(10);
     }
 
     private void CmFast_Click(object sender, EventArgs e)
     {
-        FrmController.playbackSpeed = 20;
+        FrmController? frmController = (FrmController?)Application.OpenForms["FrmController"];
+        frmController?.SetPlaybackSpeed(20);
     }
 
     private void CmMax_Click(object sender, EventArgs e)
     {
-        FrmController.playbackSpeed = 30;
+        FrmController? frmController = (FrmController?)Application.OpenForms["FrmController"];
+        frmController?.SetPlaybackSpeed(30);
     }
 
     private void Cm40ms_Click(object sender, EventArgs e)

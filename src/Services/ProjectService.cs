@@ -128,6 +128,7 @@ public static class ProjectService
             FrmController.expertMode = bool.Parse(data[0]);
             var t1 = double.Parse(data[1]);
             FrmController.playbackSpeed = int.Parse(data[2]);
+            controller.SetPlaybackSpeed(FrmController.playbackSpeed);
             FrmController.timeUnit = data[3];
             var t2 = double.Parse(data[4]);
             var t3 = double.Parse(data[5]);

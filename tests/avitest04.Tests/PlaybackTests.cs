@@ -89,6 +89,9 @@ public class PlaybackTests
         TestKit.Call(c, "pbsFastMenu_Click", c, EventArgs.Empty);
         Assert.Equal(20, FrmController.playbackSpeed);
         Assert.Equal(30, TestKit.Field<System.Windows.Forms.Timer>(c, "timer1").Interval);
+        TestKit.Call(FrmController.tb, "CmSlow_Click", FrmController.tb, EventArgs.Empty);
+        Assert.Equal(5, FrmController.playbackSpeed);
+        Assert.Equal(240, TestKit.Field<System.Windows.Forms.Timer>(c, "timer3").Interval);
 
         FrmController.ControllerTime = 12345;
         TestKit.Call(c, "secondTMSI_Click_1", c, EventArgs.Empty);

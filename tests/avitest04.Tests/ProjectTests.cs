@@ -23,6 +23,7 @@ public class ProjectTests
         m.oX = 3.5f;
         m.offsetFrame = 2;
         m.Left += 30;
+        FrmController.playbackSpeed = 30;
         var expected = (m.aviPath, m.title, m.Left, m.Top, m.triggerFrame, m.frameRate, m.mirrorImage, m.virLine, m.VirLine_Loc_X, m.horLineColor.Name, m.cR, m.cA, m.cGamma, m.oX, m.offsetFrame);
 
         string project = Path.Combine(TestKit.Folder, "movies.fvp");
@@ -38,6 +39,7 @@ public class ProjectTests
         Assert.Equal(1, c.OpenedMovieNumber);
         Assert.Equal(expected, (m.aviPath, m.title, m.Left, m.Top, m.triggerFrame, m.frameRate, m.mirrorImage, m.virLine, m.VirLine_Loc_X, m.horLineColor.Name, m.cR, m.cA, m.cGamma, m.oX, m.offsetFrame));
         Assert.Equal("Side", m.Text);
+        Assert.Equal(5, TestKit.Field<System.Windows.Forms.Timer>(c, "timer1").Interval);
 
         ProjectService.AppendProject(c, project);
         Assert.Equal(3, c.OpenedMovieNumber);
