@@ -292,6 +292,7 @@ namespace avitest04
                 lc.shownLocation = 1;
             }
             lc.Visible = true;
+            largeCounterTimer.Enabled = true;
             lc.combo = true;
         }
 

@@ -118,6 +118,7 @@ partial class TrackBarForm
         backPanelPict.TabStop = false;
         backPanelPict.Click += backPanelPict_Click;
         backPanelPict.MouseDown += backPanelPict_MouseDown;
+        backPanelPict.Paint += backPanelPict_Paint;
         // 
         // tmrKeyCheck2
         // 

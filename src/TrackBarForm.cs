@@ -95,10 +95,13 @@ public partial class TrackBarForm : Form
         FrmController.ControllerTime = (int)ructl;
     }
 
-    public void DrawTics()
+    // Paint hands in its own Graphics: the picture box is double-buffered, so lines drawn
+    // through CreateGraphics while it paints are covered when its buffer reaches the screen.
+    public void DrawTics(Graphics? paintGraphics = null)
     {
-        using (Graphics g = this.backPanelPict.CreateGraphics())
+        using (Graphics? own = paintGraphics == null ? this.backPanelPict.CreateGraphics() : null)
         {
+            Graphics g = paintGraphics ?? own!;
             // One major tick per 100 units, which is every 10 ms.
             int mG = 100;
 
@@ -293,8 +296,7 @@ public partial class TrackBarForm : Form
                                               / (FrmController.maxEndTime - FrmController.minStartTime) * xL),
                        LoopRangePict.Size.Height);
 
-        // This repaints the form and wipes ticks drawn by DrawTics, so callers redraw the ticks
-        // afterwards.
+        // This repaints the form; backPanelPict's Paint draws the ticks again.
         this.Refresh();
     }
 
@@ -488,7 +490,7 @@ public partial class TrackBarForm : Form
 
     private void backPanelPict_Paint(object sender, PaintEventArgs e)
     {
-        DrawTics();
+        DrawTics(e.Graphics);
     }
 
     public void DrawCounter()

@@ -52,6 +52,13 @@ public class WindowTests
         try
         {
             Assert.True(FrmController.tb.Visible && FrmController.lc.Visible);
+            // The bar's ticks are drawn whenever it paints.
+            var back = TestKit.Field<PictureBox>(FrmController.tb, "backPanelPict");
+            using (var painted = new Bitmap(back.Width, back.Height))
+            {
+                back.DrawToBitmap(painted, new Rectangle(Point.Empty, painted.Size));
+                Assert.Contains(Enumerable.Range(20, 385), x => painted.GetPixel(x, 16).ToArgb() != back.BackColor.ToArgb());
+            }
             var indicator = TestKit.Field<PictureBox>(FrmController.tb, "IndicatorPict");
             c.StepTriggerFrame();
             int atStart = indicator.Left;
@@ -62,7 +69,6 @@ public class WindowTests
             Assert.Equal("666.0ms", FrmController.lc.counterDisplay.Text);
 
             // Dragging the indicator to the middle of the bar moves the time there.
-            var back = TestKit.Field<PictureBox>(FrmController.tb, "backPanelPict");
             Cursor.Position = back.PointToScreen(new Point(20 + 385 / 2, 10));
             TestKit.Call(FrmController.tb, "IndicatorPict_MouseMove", indicator, new MouseEventArgs(MouseButtons.Left, 0, 0, 0, 0));
             Assert.InRange(FrmController.ControllerTime, FrmController.maxEndTime / 2 - 400, FrmController.maxEndTime / 2 + 400);
@@ -73,6 +79,12 @@ public class WindowTests
             TestKit.Call(c, "tmsiLargeCounter_Click", c, EventArgs.Empty);
         }
         Assert.False(FrmController.tb.Visible || FrmController.lc.Visible);
+
+        // A start with the large counter saved on shows it with its timer running.
+        FrmController.largeCounter = true;
+        TestKit.Call(c, "ShowLargeCounter");
+        Assert.True(TestKit.Field<System.Windows.Forms.Timer>(c, "largeCounterTimer").Enabled);
+        TestKit.Call(c, "tmsiLargeCounter_Click", c, EventArgs.Empty);
     }
 
     [Fact]
