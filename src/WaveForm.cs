@@ -1279,11 +1279,11 @@ namespace avitest04
             }
             if (e.KeyCode == Keys.Up)
             {
-                FrmController.ControllerTime += FrmController.TmpLargeStep;
+                FrmController.ControllerTime += FrmController.TmpLargeStep * FrmController.stepTime;
             }
             if (e.KeyCode == Keys.Down)
             {
-                FrmController.ControllerTime -= FrmController.TmpLargeStep;
+                FrmController.ControllerTime -= FrmController.TmpLargeStep * FrmController.stepTime;
             }
             // Home, Enter and 0 all reset time to zero.
             if (e.KeyCode == Keys.Home || e.KeyCode == Keys.Enter || e.KeyCode == Keys.D0)
