@@ -19,8 +19,8 @@ namespace avitest04
         {
             ClearFpsMenu();
 
-            // The keys and intervals must match those passed by the click handlers below. An
-            // unknown value checks Moderate but changes neither playbackSpeed nor the timers.
+            // Each speed's menu item and play-timer interval. An unknown value checks Moderate but
+            // changes neither playbackSpeed nor the timers.
             var speedToMenu = new Dictionary<int, (ToolStripMenuItem menu, int interval)>
             {
                 { 5, (pbsSlowMenu, 240) },
@@ -435,22 +435,22 @@ namespace avitest04
 
         private void pbsSlowMenu_Click(object sender, EventArgs e)
         {
-            SetPlaybackSpeed(5, 240, pbsSlowMenu);
+            SetPlaybackSpeed(5);
         }
 
         private void pbsModerateMenu_Click(object sender, EventArgs e)
         {
-            SetPlaybackSpeed(cPanS, 120, pbsModerateMenu);
+            SetPlaybackSpeed(cPanS);
         }
 
         private void pbsFastMenu_Click(object sender, EventArgs e)
         {
-            SetPlaybackSpeed(20, 30, pbsFastMenu);
+            SetPlaybackSpeed(20);
         }
 
         private void pbsMaxMenu_Click(object sender, EventArgs e)
         {
-            SetPlaybackSpeed(30, 5, pbsMaxMenu);
+            SetPlaybackSpeed(30);
         }
 
         private void SetPlaybackSpeed(int speed, int interval, ToolStripMenuItem menuItem)
