@@ -321,6 +321,7 @@ namespace avitest04
 
                 tb.DrawLoopRange();
                 tb.DrawTics();
+                tb.SetIndicatorPosition();
                 tb.combo = true;
             }
 

@@ -653,10 +653,10 @@ namespace avitest04
         #region [Timer Methods]
         private void largeCounterTimer_Tick(object sender, EventArgs e)
         {
-            // Frames are redrawn only when the time changed and this form has focus, so the form
-            // driving the time triggers one refresh. The counter is always redrawn.
+            // Frames are redrawn only when the time changed and this form or its text box has focus,
+            // so the form driving the time triggers one refresh. The counter is always redrawn.
             if (ControllerTime != oldControllerTime)
-                if (lc.Focused)
+                if (lc.ContainsFocus)
                 {
                     RefreshAllFrames();
                     oldControllerTime = ControllerTime;

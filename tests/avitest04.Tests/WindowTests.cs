@@ -52,6 +52,10 @@ public class WindowTests
         try
         {
             Assert.True(FrmController.tb.Visible && FrmController.lc.Visible);
+            // Shown at the start time, the indicator stands at the bar's left end (x0 = 20).
+            var indicator = TestKit.Field<PictureBox>(FrmController.tb, "IndicatorPict");
+            Assert.Equal(FrmController.minStartTime, FrmController.ControllerTime);
+            Assert.Equal(20 - 6, indicator.Left);
             // The bar's ticks are drawn whenever it paints.
             var back = TestKit.Field<PictureBox>(FrmController.tb, "backPanelPict");
             using (var painted = new Bitmap(back.Width, back.Height))
@@ -59,7 +63,6 @@ public class WindowTests
                 back.DrawToBitmap(painted, new Rectangle(Point.Empty, painted.Size));
                 Assert.Contains(Enumerable.Range(20, 385), x => painted.GetPixel(x, 16).ToArgb() != back.BackColor.ToArgb());
             }
-            var indicator = TestKit.Field<PictureBox>(FrmController.tb, "IndicatorPict");
             c.StepTriggerFrame();
             int atStart = indicator.Left;
             FrmController.ControllerTime = 6660;
@@ -72,6 +75,14 @@ public class WindowTests
             Cursor.Position = back.PointToScreen(new Point(20 + 385 / 2, 10));
             TestKit.Call(FrmController.tb, "IndicatorPict_MouseMove", indicator, new MouseEventArgs(MouseButtons.Left, 0, 0, 0, 0));
             Assert.InRange(FrmController.ControllerTime, FrmController.maxEndTime / 2 - 400, FrmController.maxEndTime / 2 + 400);
+
+            // A time typed into the counter's text box (Return) moves the movies there.
+            FrmController.lc.Activate();
+            FrmController.lc.counterDisplay.Focus();
+            FrmController.lc.counterDisplay.Text = "200";
+            TestKit.Call(FrmController.lc, "counterDisplay_KeyDown", FrmController.lc.counterDisplay, new KeyEventArgs(Keys.Return));
+            TestKit.Call(c, "largeCounterTimer_Tick", c, EventArgs.Empty);
+            Assert.Equal(6, c.Movies[0].currentFrame);
         }
         finally
         {
