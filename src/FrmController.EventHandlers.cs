@@ -684,7 +684,7 @@ namespace avitest04
             RefreshAllFrames();
         }
 
-        private void StepFwd(int n)
+        internal void StepFwd(int n)
         {
             // The new time is clamped to the range that spans all loaded movies before any frame
             // is drawn. The order is max first, then min. While the track bar has focus, drawing

@@ -396,15 +396,16 @@ namespace avitest04
                 _ => 0
             };
             if (e.KeyCode == Keys.Home || e.KeyCode == Keys.Enter || e.KeyCode == Keys.D0)
+            {
                 FrmController.ControllerTime = 0;
+                controller.RefreshAllFrames();
+            }
             else if (steps != 0)
-                FrmController.ControllerTime = Math.Max(controller.CheckMinStartTime(),
-                    Math.Min(controller.CheckMaxEndTime(), FrmController.ControllerTime + steps * FrmController.stepTime));
+                controller.StepFwd(steps);
             else
                 return;
 
             controller.DrawCounter();
-            controller.RefreshAllFrames();
         }
 
         /// <summary>
