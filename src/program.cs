@@ -10,6 +10,8 @@ namespace avitest04
 {
     class program
     {
+        static FileStream instanceLock;
+
         /// <summary>
         /// アプリケーションのメイン エントリ ポイントです。
         /// </summary>
@@ -37,15 +39,17 @@ namespace avitest04
             // these files; with no supported files, nothing is written.
             if (files.Count > 0) {
                 Directory.CreateDirectory(sReadDir);
-                // The name goes down to hundredths of a second, so two launches within the same
-                // hundredth would share a file name.
-                var queFileName = DateTime.Now.ToString("yyyyMMddHHmmssff") + ".que";
+                // The name goes down to hundredths of a second; the process id keeps two launches
+                // within the same hundredth from sharing a file name.
+                var queFileName = DateTime.Now.ToString("yyyyMMddHHmmssff") + "_" + Process.GetCurrentProcess().Id + ".que";
                 System.IO.File.WriteAllLines(Path.Combine(sReadDir, queFileName), files, Encoding.UTF8);
             }
 
-            // The current process is always counted, so more than one match means another instance
-            // is already running and will read the queue written above.
-            if (Process.GetProcessesByName(Process.GetCurrentProcess().ProcessName).Length > 1 || OtherMonoInstanceRuns()) {
+            // The running instance holds a lock on this file until it exits, so of several launches
+            // at the same moment only the first to take it runs; the others leave their queue to it.
+            instanceLock = new FileStream(Path.Combine(sMyDocumnetPath, "XFormViewer.lock"), FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.ReadWrite);
+            try { instanceLock.Lock(0, 1); }
+            catch (IOException) {
                 //起動していたら何もしない
                 return;
             }
@@ -55,21 +59,6 @@ namespace avitest04
             Application.Run(new FrmController());
         }
 
-
-        /// <summary>
-        /// Under Mono another instance is listed by the runtime's name (mono-sgen), with this
-        /// program's file among its modules.
-        /// </summary>
-        static bool OtherMonoInstanceRuns()
-        {
-            int me = Process.GetCurrentProcess().Id;
-            string exe = Path.GetFileName(typeof(program).Assembly.Location);
-            return Process.GetProcesses().Where(p => p.Id != me && p.ProcessName.StartsWith("mono")).Any(p =>
-            {
-                try { return p.Modules.Cast<ProcessModule>().Any(m => m.ModuleName == exe); }
-                catch { return false; }
-            });
-        }
 
         //end program
     }

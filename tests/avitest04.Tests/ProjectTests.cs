@@ -78,5 +78,23 @@ public class ProjectTests
         Assert.Equal(b, c.Movies[1].aviPath);
         Assert.Empty(Directory.GetFiles(FrmController.TmpWorkFolder, "*.que"));
         Assert.Null(SessionService.ProcessQueueFile(FrmController.TmpWorkFolder));
+
+        // Three starts at the same moment: each writes its own queue file, and the first keeps
+        // running. The queue folder named by XFormViwer.info is not the survivor's work folder,
+        // so the files stay to be counted.
+        string home = Directory.CreateDirectory(Path.Combine(TestKit.Folder, "home")).FullName;
+        string queue = Directory.CreateDirectory(Path.Combine(TestKit.Folder, "queue")).FullName;
+        File.WriteAllText(Path.Combine(home, "XFormViwer.info"), queue);
+        var starts = new[] { a, b, a }.Select(file =>
+        {
+            var info = new System.Diagnostics.ProcessStartInfo("mono", $"\"{typeof(FrmController).Assembly.Location}\" \"{file}\"") { UseShellExecute = false };
+            info.EnvironmentVariables["HOME"] = home;
+            return info;
+        }).ToList().Select(System.Diagnostics.Process.Start).ToList();
+        System.Threading.Thread.Sleep(10000);
+        int running = starts.Count(p => !p.HasExited);
+        starts.ForEach(p => { if (!p.HasExited) p.Kill(); });
+        Assert.Equal(1, running);
+        Assert.Equal(3, Directory.GetFiles(queue, "*.que").Length);
     }
 }
