@@ -609,7 +609,8 @@ namespace avitest04
         private void copyScreenTMSI_Click(object sender, EventArgs e)
         {
             // This uses lastActivateForm without checking it. The index must point to a live form
-            // with an image.
+            // with an image; with no video open there is none.
+            if (openedMovieNumber < 0) return;
             Clipboard.SetImage(fM[lastActivateForm].pictureBox1.Image);
         }
 
@@ -808,6 +809,8 @@ namespace avitest04
         private void clipboardAllFrameMenu(object sender, EventArgs e)
         {
             if (CheckEmptyForm()) RenumFMIndex();
+            // With no video open there is nothing to copy.
+            if (openedMovieNumber < 0) return;
             // Arrays are sized openedMovieNumber + 1 to match the 0..openedMovieNumber loop. A
             // slot without a live form stays 0, which would pull the Min() down to 0, but
             // RenumFMIndex above is meant to remove such gaps first.
@@ -834,8 +837,9 @@ namespace avitest04
             int tmpWidth = finalRight - firstLeft;
             int tmpHeight = finalBottom - firstTop;
 
+            // The bitmap stays undisposed: the clipboard keeps it, and Mono reads it at each paste.
             Bitmap bitmap1 = new Bitmap(tmpWidth, tmpHeight);
-            Graphics g1 = Graphics.FromImage(bitmap1);
+            using Graphics g1 = Graphics.FromImage(bitmap1);
             g1.FillRectangle(Brushes.White, 0, 0, tmpWidth, tmpHeight);
             for (int i = 0; i <= openedMovieNumber; i++)
             {

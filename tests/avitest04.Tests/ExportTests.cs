@@ -54,6 +54,22 @@ public class ExportTests
     }
 
     [Fact]
+    public void CopyAllFramesPutsAnImageOnTheClipboard()
+    {
+        // With no video open, both copy items leave the clipboard alone.
+        var c = TestKit.Controller();
+        Clipboard.Clear();
+        TestKit.Call(c, "clipboardAllFrameMenu", c, EventArgs.Empty);
+        TestKit.Call(c, "copyScreenTMSI_Click", c, EventArgs.Empty);
+        Assert.False(Clipboard.ContainsImage());
+
+        c = TwoMoviesInExpertMode();
+        TestKit.Call(c, "clipboardAllFrameMenu", c, EventArgs.Empty);
+        // Mono gives no image back to the process that set it, so only its presence is checked.
+        Assert.True(Clipboard.ContainsImage());
+    }
+
+    [Fact]
     public void BitmapToMatKeepsThePixels()
     {
         using var bitmap = new Bitmap(3, 2, System.Drawing.Imaging.PixelFormat.Format24bppRgb);
