@@ -35,7 +35,9 @@ namespace avitest04
                 if (e.Delta > 0)
                 {
                     // Shift+wheel up shrinks the digits by one point and the box by 8×10 per
-                    // notch. The box's SizeChanged then refits the form.
+                    // notch, down to digits of one point or less. The box's SizeChanged then
+                    // refits the form.
+                    if (counterDisplay.Font.Size <= 1) return;
                     counterDisplay.Font = new Font("Arial", counterDisplay.Font.Size - 1, FontStyle.Bold);
                     counterDisplay.Width = counterDisplay.Width - 8;
                     counterDisplay.Height = counterDisplay.Height - 10;
@@ -103,18 +105,20 @@ namespace avitest04
                             // ControllerTime counts tenths of a millisecond, so each unit is
                             // scaled to that: "12.5" in mSecond gives 125, in Second 125000, and
                             // in Minute 7500000 (60 × 10000 per minute).
-                            FrmController.ControllerTime = (int)(double.Parse(tempStr) * 10);
+                            FrmController.ControllerTime = (int)Math.Min(double.Parse(tempStr) * 10, int.MaxValue);
                             break;
                         case "Second":
-                            FrmController.ControllerTime = (int)(double.Parse(tempStr) * 10000);
+                            FrmController.ControllerTime = (int)Math.Min(double.Parse(tempStr) * 10000, int.MaxValue);
                             break;
                         case "Minute":
-                            FrmController.ControllerTime = (int)(double.Parse(tempStr) * 600000);
+                            FrmController.ControllerTime = (int)Math.Min(double.Parse(tempStr) * 600000, int.MaxValue);
                             break;
                         default:    // なんらかの理由で不正になった場合には、mSecondで取り出す
-                            FrmController.ControllerTime = (int)(double.Parse(tempStr) * 10);
+                            FrmController.ControllerTime = (int)Math.Min(double.Parse(tempStr) * 10, int.MaxValue);
                             break;
                     }
+                    // Like the wheel, a time past either end stops at that end.
+                    FrmController.ControllerTime = Math.Max(0, Math.Min(FrmController.ControllerTime, FrmController.maxEndTime));
                 }
                 // フォーカスを元のウインドウに戻す
                 this.ActiveControl = null;
@@ -185,6 +189,8 @@ namespace avitest04
                 {
                     FrmController.ControllerTime = FrmController.ControllerTime + FrmController.TmpLargeStep * FrmController.stepTime;
                 }
+                // Like the wheel, a step past either end stops at that end.
+                FrmController.ControllerTime = Math.Max(0, Math.Min(FrmController.ControllerTime, FrmController.maxEndTime));
 
             }
 

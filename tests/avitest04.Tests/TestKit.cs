@@ -80,6 +80,16 @@ internal static class TestKit
         Application.Idle += onIdle;
     }
 
+    /// <summary>
+    /// Presses or releases Shift in Mono's X11 keyboard state, which Control.ModifierKeys reads.
+    /// </summary>
+    public static void HoldShift(bool down)
+    {
+        var all = BindingFlags.Static | BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
+        object keyboard = typeof(Form).Assembly.GetType("System.Windows.Forms.XplatUIX11")!.GetField("Keyboard", all)!.GetValue(null)!;
+        ((byte[])keyboard.GetType().GetField("key_state_table", all)!.GetValue(keyboard)!)[(int)Keys.ShiftKey] = (byte)(down ? 0x80 : 0);
+    }
+
     public static object? Call(object target, string method, params object?[] args)
     {
         MethodInfo m = target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public)!;

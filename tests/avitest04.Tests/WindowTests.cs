@@ -83,6 +83,36 @@ public class WindowTests
             TestKit.Call(FrmController.lc, "counterDisplay_KeyDown", FrmController.lc.counterDisplay, new KeyEventArgs(Keys.Return));
             TestKit.Call(c, "largeCounterTimer_Tick", c, EventArgs.Empty);
             Assert.Equal(6, c.Movies[0].currentFrame);
+
+            // Typed times and expert-mode keys stop at either end, as the wheel does.
+            var lc = FrmController.lc;
+            foreach (var (typed, time) in new[] { ("-50", 0), ("99999999999", FrmController.maxEndTime) })
+            {
+                lc.counterDisplay.Text = typed;
+                TestKit.Call(lc, "counterDisplay_KeyDown", lc.counterDisplay, new KeyEventArgs(Keys.Return));
+                Assert.Equal(time, FrmController.ControllerTime);
+            }
+            FrmController.expertMode = true;
+            TestKit.Call(lc, "largeCounter_KeyDown", lc, new KeyEventArgs(Keys.Down));
+            Assert.Equal(FrmController.maxEndTime, FrmController.ControllerTime);
+            FrmController.ControllerTime = 0;
+            TestKit.Call(lc, "largeCounter_KeyDown", lc, new KeyEventArgs(Keys.Left));
+            Assert.Equal(0, FrmController.ControllerTime);
+            FrmController.expertMode = false;
+
+            // Shift+wheel up shrinks the digits down to one point and no further.
+            Font font = lc.counterDisplay.Font;
+            Size size = lc.counterDisplay.Size;
+            TestKit.HoldShift(true);
+            try
+            {
+                for (int i = 0; i < 30; i++)
+                    TestKit.Call(lc, "largeCounter_MouseWheel", lc, new MouseEventArgs(MouseButtons.None, 0, 0, 0, 120));
+            }
+            finally { TestKit.HoldShift(false); }
+            Assert.InRange(lc.counterDisplay.Font.Size, 0.1f, 1f);
+            lc.counterDisplay.Font = font;
+            lc.counterDisplay.Size = size;
         }
         finally
         {
