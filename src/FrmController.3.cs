@@ -51,7 +51,7 @@ namespace avitest04
                         if (expertMode)
                         {
                             // Trying WaveForms File Exists
-                            string waveForms = sessionFile.Replace(".fvp", ".fwp");
+                            string waveForms = Path.ChangeExtension(sessionFile, ".fwp");
                             if (File.Exists(waveForms))
                             {
                                 Services.ProjectService.LoadWaveProject(this, waveForms);

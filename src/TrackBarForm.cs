@@ -91,6 +91,8 @@ public partial class TrackBarForm : Form
         // stepTime 40, 930 becomes 920. Math.Round rounds exact halves to the even multiple.
         if (ructl % FrmController.stepTime != 0)
             ructl = Math.Round(ructl / FrmController.stepTime) * FrmController.stepTime;
+        // Rounding can pass either end of the range, so the time is kept inside it.
+        ructl = Math.Max(FrmController.minStartTime, Math.Min(ructl, FrmController.maxEndTime));
 
         FrmController.ControllerTime = (int)ructl;
     }
