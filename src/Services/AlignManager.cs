@@ -12,8 +12,9 @@ namespace avitest04.Services
     {
         /// <summary>
         /// The eight checks run in a fixed order and the first match wins, so reordering them
-        /// changes which neighbour edge a window snaps to when several are in range. Returns false
-        /// and clears alignedFlag only if nothing snapped.
+        /// changes which neighbour edge a window snaps to when several are in range. alignedFlag
+        /// asks for this check, so it is cleared whether or not a window snapped; only the result
+        /// tells the two apart.
         /// </summary>
         public static bool AlignForms(frmMovie[] fM, int openedMovieNumber, int targetForm, int TmpAlignDistance, int borderSize)
         {
@@ -65,8 +66,8 @@ namespace avitest04.Services
                         // conditions above must not be re-read after this point.
                         fM[targetForm].Left = fM[cnt].Left;
                         fM[targetForm].Top = fM[cnt].Bottom - borderSize / 2;
-                        // alignedFlag is cleared even on a successful snap, so it does not record
-                        // that a snap happened.
+                        // The moves above set alignedFlag again (LocationChanged); clearing it
+                        // keeps the next tick from checking the window once more.
                         fM[targetForm].alignedFlag = false;
                         return true;
                     }

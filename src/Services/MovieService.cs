@@ -40,13 +40,14 @@ namespace avitest04.Services
 
             // 新しいフォーム用のインデックスを割り当て
             controller.OpenedMovieNumber++;
-            // OpenedMovieNumber is incremented before the range check, so a rejected duplicate
-            // still uses up a slot number.
+            // OpenedMovieNumber is incremented before the range check; a duplicate rejected there
+            // gives the slot number back, so the number never passes the last slot.
             int newFormIndex = controller.OpenedMovieNumber;
 
             // ガード（念のため）
             if (newFormIndex < 0 || newFormIndex >= controller.Movies.Length)
             {
+                controller.OpenedMovieNumber--;
                 MessageBox.Show("Cannot duplicate movie: index out of range.", "Error",
                               MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return;

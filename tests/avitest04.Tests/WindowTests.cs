@@ -23,6 +23,13 @@ public class WindowTests
         Assert.Equal(path, c.Movies[2].aviPath);
         Assert.True(c.Movies[2].Visible);
         Assert.Empty(FrmController.deletedPath);
+
+        // With every slot in use a duplicate is refused and the last slot stays the last.
+        c.OpenedMovieNumber = c.Movies.Length - 1;
+        TestKit.WhenShown<Form>(box => box.Close(), "Error");
+        TestKit.Call(c, "duplicateVideoFileTMSI_Click", c, EventArgs.Empty);
+        TestKit.Call(c, "tmrAddFiles_Tick", c, EventArgs.Empty);
+        Assert.Equal(c.Movies.Length - 1, c.OpenedMovieNumber);
     }
 
     [Fact]
