@@ -207,7 +207,7 @@ namespace avitest04
 
             if (!string.IsNullOrEmpty(_csvFilePath))
             {
-                Text = "Chart" + wfindex.ToString() + ":" + Path.GetFileName(_csvFilePath);
+                Text = "Chart" + (wfindex + 1).ToString() + ":" + Path.GetFileName(_csvFilePath);
             }
         }
 
@@ -791,7 +791,7 @@ namespace avitest04
             _indicatorTime = 0;
             _csvFilePath = "";
             _timeUnit = "mSec";
-            Text = "Chart:" + wfindex.ToString();
+            Text = "Chart:" + (wfindex + 1).ToString();
             for (int i = 0; i < 5; i++)
             {
                 LineColor[i] = i switch
@@ -816,7 +816,7 @@ namespace avitest04
 
         private void SetSettingValues()
         {
-            var frmWaveSetting = new WaveSetting();
+            using var frmWaveSetting = new WaveSetting();
 
             // The dialog and the settings save carry plot flags only for series 2–5, so series 1's
             // flag stays as set by the constructor or ClearChart.
@@ -935,6 +935,8 @@ namespace avitest04
                         MessageBox.Show("Unsupported file type.", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
                         break;
                 }
+                // The ranges may have changed, so the cursors move to their new places.
+                SetIndicator();
                 pictureBox1.Refresh();
             }
         }
@@ -1049,19 +1051,23 @@ namespace avitest04
         private void AutoAdjustGraphRange()
         {
             // Series 1 always contributes to the range, and series 2–5 only when plotted. X bounds
-            // use raw column values with no time-unit scaling. The method neither redraws nor
-            // moves the cursors; its callers do that.
+            // of a series that plots its time column are scaled by the time unit, as GetPlotData
+            // plots them. The method neither redraws nor moves the cursors; its callers do that.
             var parsedData = avitest04.Utilities.GraphHelper.ReadCsvData(_csvFilePath, _skipRow);
+            float scale = _timeUnit == "Sec" ? 1000f : _timeUnit == "Min" ? 60000f : 1f;
+            float XScale(int i) => _lineXColumns[i] == _lineTColumns[i] ? scale : 1f;
 
             (float xMin, float xMax) = avitest04.Utilities.GraphHelper.GetMinMax(parsedData!, _lineXColumns[0]);
+            xMin *= XScale(0);
+            xMax *= XScale(0);
             (float yMin, float yMax) = avitest04.Utilities.GraphHelper.GetMinMax(parsedData!, _lineYColumns[0]);
 
             if (_plotLine[1])
             {
                 (float xMin2, float xMax2) = avitest04.Utilities.GraphHelper.GetMinMax(parsedData!, _lineXColumns[1]);
                 (float yMin2, float yMax2) = avitest04.Utilities.GraphHelper.GetMinMax(parsedData!, _lineYColumns[1]);
-                xMin = Math.Min(xMin, xMin2);
-                xMax = Math.Max(xMax, xMax2);
+                xMin = Math.Min(xMin, xMin2 * XScale(1));
+                xMax = Math.Max(xMax, xMax2 * XScale(1));
                 yMin = Math.Min(yMin, yMin2);
                 yMax = Math.Max(yMax, yMax2);
             }
@@ -1069,8 +1075,8 @@ namespace avitest04
             {
                 (float xMin2, float xMax2) = avitest04.Utilities.GraphHelper.GetMinMax(parsedData!, _lineXColumns[2]);
                 (float yMin2, float yMax2) = avitest04.Utilities.GraphHelper.GetMinMax(parsedData!, _lineYColumns[2]);
-                xMin = Math.Min(xMin, xMin2);
-                xMax = Math.Max(xMax, xMax2);
+                xMin = Math.Min(xMin, xMin2 * XScale(2));
+                xMax = Math.Max(xMax, xMax2 * XScale(2));
                 yMin = Math.Min(yMin, yMin2);
                 yMax = Math.Max(yMax, yMax2);
             }
@@ -1079,8 +1085,8 @@ namespace avitest04
             {
                 (float xMin2, float xMax2) = avitest04.Utilities.GraphHelper.GetMinMax(parsedData!, _lineXColumns[3]);
                 (float yMin2, float yMax2) = avitest04.Utilities.GraphHelper.GetMinMax(parsedData!, _lineYColumns[3]);
-                xMin = Math.Min(xMin, xMin2);
-                xMax = Math.Max(xMax, xMax2);
+                xMin = Math.Min(xMin, xMin2 * XScale(3));
+                xMax = Math.Max(xMax, xMax2 * XScale(3));
                 yMin = Math.Min(yMin, yMin2);
                 yMax = Math.Max(yMax, yMax2);
             }
@@ -1088,8 +1094,8 @@ namespace avitest04
             {
                 (float xMin2, float xMax2) = avitest04.Utilities.GraphHelper.GetMinMax(parsedData!, _lineXColumns[4]);
                 (float yMin2, float yMax2) = avitest04.Utilities.GraphHelper.GetMinMax(parsedData!, _lineYColumns[4]);
-                xMin = Math.Min(xMin, xMin2);
-                xMax = Math.Max(xMax, xMax2);
+                xMin = Math.Min(xMin, xMin2 * XScale(4));
+                xMax = Math.Max(xMax, xMax2 * XScale(4));
                 yMin = Math.Min(yMin, yMin2);
                 yMax = Math.Max(yMax, yMax2);
             }
@@ -1105,8 +1111,9 @@ namespace avitest04
         }
         private void WaveForm_FormClosing(object sender, FormClosingEventArgs e)
         {
-            // Closing only hides the form, so the same instance and its settings can be shown
-            // again.
+            // Closing by the user only hides the form, so the same instance and its settings can be
+            // shown again; a close by the application or the system goes ahead.
+            if (e.CloseReason != CloseReason.UserClosing) return;
             e.Cancel = true;
             this.Visible = false;
             usingFlag = false;

@@ -854,11 +854,14 @@ namespace avitest04
         {
             // CSVファイルを読み込む
             var data = GraphHelper.ReadCsvData(csvFilePath!, int.Parse(tbSkipRow.Text));
+            // X of a line that plots its time column is scaled by the time unit, as the chart plots it.
+            float scale = tbTimeUnit.Text == "Sec" ? 1000f : tbTimeUnit.Text == "Min" ? 60000f : 1f;
+            float XScale(int i) => int.Parse(XColumn[i].Text) == int.Parse(TColumn[i].Text) ? scale : 1f;
 
             // line1 XYの最小値、最大値を求める
             var xRange = GraphHelper.GetMinMax(data, int.Parse(tbLine1XColum.Text));
-            float xMin = xRange.min;
-            float xMax = xRange.max;
+            float xMin = xRange.min * XScale(0);
+            float xMax = xRange.max * XScale(0);
 
             var yRange = GraphHelper.GetMinMax(data, int.Parse(tbLine1YColum.Text));
             float yMin = yRange.min;
@@ -868,8 +871,8 @@ namespace avitest04
             if (chkPlotLine2.Checked)
             {
                 var xRange2 = GraphHelper.GetMinMax(data, int.Parse(tbLine2XColum.Text));
-                float xMin2 = xRange2.min;
-                float xMax2 = xRange2.max;
+                float xMin2 = xRange2.min * XScale(1);
+                float xMax2 = xRange2.max * XScale(1);
                 var yRange2 = GraphHelper.GetMinMax(data, int.Parse(tbLine2YColum.Text));
                 float yMin2 = yRange2.min;
                 float yMax2 = yRange2.max;
@@ -882,8 +885,8 @@ namespace avitest04
             if (chkPlotLine3.Checked)
             {
                 var xRange3 = GraphHelper.GetMinMax(data, int.Parse(tbLine3XColum.Text));
-                float xMin3 = xRange3.min;
-                float xMax3 = xRange3.max;
+                float xMin3 = xRange3.min * XScale(2);
+                float xMax3 = xRange3.max * XScale(2);
                 var yRange3 = GraphHelper.GetMinMax(data, int.Parse(tbLine3YColum.Text));
                 float yMin3 = yRange3.min;
                 float yMax3 = yRange3.max;
@@ -892,6 +895,34 @@ namespace avitest04
                 xMax = Math.Max(xMax, xMax3);
                 yMin = Math.Min(yMin, yMin3);
                 yMax = Math.Max(yMax, yMax3);
+            }
+            if (chkPlotLine4.Checked)
+            {
+                var xRange4 = GraphHelper.GetMinMax(data, int.Parse(tbLine4XColum.Text));
+                float xMin4 = xRange4.min * XScale(3);
+                float xMax4 = xRange4.max * XScale(3);
+                var yRange4 = GraphHelper.GetMinMax(data, int.Parse(tbLine4YColum.Text));
+                float yMin4 = yRange4.min;
+                float yMax4 = yRange4.max;
+
+                xMin = Math.Min(xMin, xMin4);
+                xMax = Math.Max(xMax, xMax4);
+                yMin = Math.Min(yMin, yMin4);
+                yMax = Math.Max(yMax, yMax4);
+            }
+            if (chkPlotLine5.Checked)
+            {
+                var xRange5 = GraphHelper.GetMinMax(data, int.Parse(tbLine5XColum.Text));
+                float xMin5 = xRange5.min * XScale(4);
+                float xMax5 = xRange5.max * XScale(4);
+                var yRange5 = GraphHelper.GetMinMax(data, int.Parse(tbLine5YColum.Text));
+                float yMin5 = yRange5.min;
+                float yMax5 = yRange5.max;
+
+                xMin = Math.Min(xMin, xMin5);
+                xMax = Math.Max(xMax, xMax5);
+                yMin = Math.Min(yMin, yMin5);
+                yMax = Math.Max(yMax, yMax5);
             }
 
             // 最小値、最大値を適切な値に調整した範囲で目盛の間隔を求める

@@ -31,9 +31,8 @@ namespace avitest04.Utilities
                                            .First();
                 float newMin = (float)Math.Floor(min / bestStep) * bestStep;
                 float newMax = (float)Math.Ceiling(max / bestStep) * bestStep;
-                // Truncating cast: floating error in the division can yield one tic fewer than the
-                // snapped range holds.
-                int ticks = (int)((newMax - newMin) / bestStep);
+                // Rounded, so floating error in the division does not lose a tic.
+                int ticks = (int)Math.Round((newMax - newMin) / bestStep);
 
                 // Keeps the division count closest to 8; ties keep the earlier, smaller target.
                 // Example: 0..9.3 with target 5 gives step 1.86, power 1, best step 2, range 0..10
@@ -64,8 +63,8 @@ namespace avitest04.Utilities
             // Skip the specified number of rows.
             lines = lines.Skip(skipRows).ToList();
 
-            // Remove the last line.
-            if (lines.Count > 0)
+            // Remove the last line if it is empty.
+            if (lines.Count > 0 && string.IsNullOrWhiteSpace(lines[lines.Count - 1]))
                 lines.RemoveAt(lines.Count - 1);
 
             // Convert each line to a float[] array (non-convertible values are treated as zero).
@@ -340,7 +339,9 @@ namespace avitest04.Utilities
                         }
                     }
                     form.label1.Text =  "CSV file saved as " + csvPath;
-                    // Blocks the UI thread for two seconds so the saved path stays readable.
+                    // Painted first, then the UI thread blocks for two seconds so the saved path
+                    // stays readable.
+                    form.label1.Refresh();
                     System.Threading.Thread.Sleep(2000);
                 }
                 catch (Exception ex)

@@ -6,7 +6,7 @@ namespace avitest04.Tests;
 public class WaveFormTests
 {
     /// <summary>
-    /// Two header rows, then time in ms and two signals; the reader drops the last row.
+    /// Two header rows, then time in ms and two signals.
     /// </summary>
     private static string MakeCsv()
     {
@@ -118,5 +118,47 @@ public class WaveFormTests
         c.RefreshAllFrames();
         Assert.True(indicator.Visible);
         Assert.True(indicator.Left > at200ms + 50);
+    }
+
+    [Fact]
+    public void AutoAdjustCoversEveryRowPlottedLineAndTheTimeUnit()
+    {
+        var c = TestKit.Controller();
+        WaveForm wf = OpenChartWithCsv(c);
+        // The last row is read too: five series entries for each row after the skipped ones.
+        Assert.Equal((File.ReadAllLines(wf._csvFilePath).Length - wf._skipRow) * 5, TestKit.Field<List<float>>(wf, "_data").Count);
+
+        // In seconds the time column plots 1000 times wider, and Ctrl+A follows it.
+        wf._timeUnit = "Sec";
+        wf.GetPlotData();
+        TestKit.Call(wf, "WaveForm_KeyDown", wf, new KeyEventArgs(Keys.A | Keys.Control));
+        Assert.InRange(wf._xMaxValue, 1000000f, 1200000f);
+
+        // The setting dialog's auto adjust widens the Y range with a plotted line 4 (column b).
+        string yMin = "";
+        TestKit.WhenShown<WaveSetting>(dialog =>
+        {
+            dialog.chkPlotLine4.Checked = true;
+            dialog.YColumn[3].Text = "2";
+            dialog.AutoAdjustGraphRange();
+            yMin = dialog.tbYmin.Text;
+            dialog.Close();
+        });
+        TestKit.Call(wf, "SetSettingValues");
+        Assert.True(float.Parse(yMin) <= -50);
+    }
+
+    [Fact]
+    public void ClosingAChartHidesItUnlessTheApplicationCloses()
+    {
+        var c = TestKit.Controller();
+        WaveForm wf = OpenChartWithCsv(c);
+        var byUser = new FormClosingEventArgs(CloseReason.UserClosing, false);
+        TestKit.Call(wf, "WaveForm_FormClosing", wf, byUser);
+        Assert.True(byUser.Cancel);
+        Assert.False(wf.Visible || wf.usingFlag);
+        var byApplication = new FormClosingEventArgs(CloseReason.ApplicationExitCall, false);
+        TestKit.Call(wf, "WaveForm_FormClosing", wf, byApplication);
+        Assert.False(byApplication.Cancel);
     }
 }
