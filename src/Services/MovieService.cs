@@ -195,7 +195,8 @@ namespace avitest04.Services
                 da.Clear();
 
                 // 進捗表示用ウィンドウ
-                frmMyMessageBox aviProgressWindow = new frmMyMessageBox();
+                // Disposed on every way out of this block, a failure too.
+                using frmMyMessageBox aviProgressWindow = new frmMyMessageBox();
                 aviProgressWindow.Show();
                 aviProgressWindow.TopMost = true;
                 aviProgressWindow.Location = new Point(L.X, L.Y - aviProgressWindow.Height + 8);

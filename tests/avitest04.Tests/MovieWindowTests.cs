@@ -139,5 +139,10 @@ public class MovieWindowTests
         Assert.Equal(2.0, movie.cGamma);
         Assert.True(movie.deShake && movie.isDeshaked);
         Assert.True(TestKit.ShownBlue(movie) > before + 10);
+
+        // A file that cannot be opened fails the stabilizing and takes its progress window along.
+        bool busy = false;
+        Assert.ThrowsAny<Exception>(() => Services.MovieService.StabilizeVideo(new List<float>(), new List<float>(), new List<float>(), ref busy, System.Drawing.Point.Empty, Path.Combine(TestKit.Folder, "missing.avi")));
+        Assert.DoesNotContain(Application.OpenForms.OfType<frmMyMessageBox>(), f => f.Text == "Stabilizing Progress");
     }
 }
