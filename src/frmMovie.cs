@@ -300,7 +300,9 @@ namespace avitest04
             // The first use of each switch works out its values for this movie.
             if (deShake && !isDeshaked)
             {
-                MovieService.StabilizeVideo(dx, dy, da, ref isDeshaking, new Point(Left, Top), aviPath);
+                // A video that can no longer be read is reported, as a failed cache is.
+                try { MovieService.StabilizeVideo(dx, dy, da, ref isDeshaking, new Point(Left, Top), aviPath); }
+                catch (Exception ex) { MessageBox.Show("Error stabilizing video: " + ex.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error); }
                 isDeshaked = dx.Count > 0;
             }
             if (whiteBalance && !wbParamsValid)

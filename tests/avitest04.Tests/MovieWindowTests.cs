@@ -140,9 +140,13 @@ public class MovieWindowTests
         Assert.True(movie.deShake && movie.isDeshaked);
         Assert.True(TestKit.ShownBlue(movie) > before + 10);
 
-        // A file that cannot be opened fails the stabilizing and takes its progress window along.
-        bool busy = false;
-        Assert.ThrowsAny<Exception>(() => Services.MovieService.StabilizeVideo(new List<float>(), new List<float>(), new List<float>(), ref busy, System.Drawing.Point.Empty, Path.Combine(TestKit.Folder, "missing.avi")));
+        // A video that can no longer be read is reported, and the progress window goes with it.
+        movie.aviPath = Path.Combine(TestKit.Folder, "missing.avi");
+        movie.isDeshaked = false;
+        TestKit.WhenShown<Utilities.SettingRowsForm>(dialog => ((Button)dialog.AcceptButton).PerformClick());
+        TestKit.WhenShown<Form>(box => box.Close(), "Error");
+        movie.ShowVideoProperty();
+        Assert.False(movie.isDeshaked);
         Assert.DoesNotContain(Application.OpenForms.OfType<frmMyMessageBox>(), f => f.Text == "Stabilizing Progress");
     }
 }
