@@ -896,33 +896,16 @@ namespace avitest04
                 yMin = Math.Min(yMin, yMin3);
                 yMax = Math.Max(yMax, yMax3);
             }
-            if (chkPlotLine4.Checked)
+            // Lines 4 and 5 widen the range in the same way when plotted.
+            foreach (var (plotted, i) in new[] { (chkPlotLine4.Checked, 3), (chkPlotLine5.Checked, 4) })
             {
-                var xRange4 = GraphHelper.GetMinMax(data, int.Parse(tbLine4XColum.Text));
-                float xMin4 = xRange4.min * XScale(3);
-                float xMax4 = xRange4.max * XScale(3);
-                var yRange4 = GraphHelper.GetMinMax(data, int.Parse(tbLine4YColum.Text));
-                float yMin4 = yRange4.min;
-                float yMax4 = yRange4.max;
-
-                xMin = Math.Min(xMin, xMin4);
-                xMax = Math.Max(xMax, xMax4);
-                yMin = Math.Min(yMin, yMin4);
-                yMax = Math.Max(yMax, yMax4);
-            }
-            if (chkPlotLine5.Checked)
-            {
-                var xRange5 = GraphHelper.GetMinMax(data, int.Parse(tbLine5XColum.Text));
-                float xMin5 = xRange5.min * XScale(4);
-                float xMax5 = xRange5.max * XScale(4);
-                var yRange5 = GraphHelper.GetMinMax(data, int.Parse(tbLine5YColum.Text));
-                float yMin5 = yRange5.min;
-                float yMax5 = yRange5.max;
-
-                xMin = Math.Min(xMin, xMin5);
-                xMax = Math.Max(xMax, xMax5);
-                yMin = Math.Min(yMin, yMin5);
-                yMax = Math.Max(yMax, yMax5);
+                if (!plotted) continue;
+                var xRangeN = GraphHelper.GetMinMax(data, int.Parse(XColumn[i].Text));
+                var yRangeN = GraphHelper.GetMinMax(data, int.Parse(YColumn[i].Text));
+                xMin = Math.Min(xMin, xRangeN.min * XScale(i));
+                xMax = Math.Max(xMax, xRangeN.max * XScale(i));
+                yMin = Math.Min(yMin, yRangeN.min);
+                yMax = Math.Max(yMax, yRangeN.max);
             }
 
             // 最小値、最大値を適切な値に調整した範囲で目盛の間隔を求める
