@@ -158,6 +158,11 @@ namespace avitest04
             this.Height = 300;
         }
 
+        /// <summary>
+        /// The factor that turns time values in the given unit into the chart's milliseconds.
+        /// </summary>
+        internal static float TimeScale(string unit) => unit == "Sec" ? 1000f : unit == "Min" ? 60000f : 1f;
+
         public void GetPlotData()
         {
             // With no file, the previous plots and _data are kept. Past this point the plots are
@@ -172,7 +177,7 @@ namespace avitest04
             // "Sec" multiplies time values by 1000 and "Min" by 60000. Any other text, including
             // the default "mSec", leaves them unchanged. Example: 2.5 in a Sec file plots at X =
             // 2500.
-            float scale = unit == "Sec" ? 1000f : unit == "Min" ? 60000f : 1f;
+            float scale = TimeScale(unit);
 
             var parsedData = avitest04.Utilities.GraphHelper.ReadCsvData(_csvFilePath, _skipRow);
             // An empty or unreadable file leaves every series empty and _data empty.
@@ -1054,8 +1059,7 @@ namespace avitest04
             // of a series that plots its time column are scaled by the time unit, as GetPlotData
             // plots them. The method neither redraws nor moves the cursors; its callers do that.
             var parsedData = avitest04.Utilities.GraphHelper.ReadCsvData(_csvFilePath, _skipRow);
-            float scale = _timeUnit == "Sec" ? 1000f : _timeUnit == "Min" ? 60000f : 1f;
-            float XScale(int i) => _lineXColumns[i] == _lineTColumns[i] ? scale : 1f;
+            float XScale(int i) => _lineXColumns[i] == _lineTColumns[i] ? TimeScale(_timeUnit) : 1f;
 
             (float xMin, float xMax) = avitest04.Utilities.GraphHelper.GetMinMax(parsedData!, _lineXColumns[0]);
             xMin *= XScale(0);

@@ -855,8 +855,7 @@ namespace avitest04
             // CSVファイルを読み込む
             var data = GraphHelper.ReadCsvData(csvFilePath!, int.Parse(tbSkipRow.Text));
             // X of a line that plots its time column is scaled by the time unit, as the chart plots it.
-            float scale = tbTimeUnit.Text == "Sec" ? 1000f : tbTimeUnit.Text == "Min" ? 60000f : 1f;
-            float XScale(int i) => int.Parse(XColumn[i].Text) == int.Parse(TColumn[i].Text) ? scale : 1f;
+            float XScale(int i) => int.Parse(XColumn[i].Text) == int.Parse(TColumn[i].Text) ? WaveForm.TimeScale(tbTimeUnit.Text) : 1f;
 
             // line1 XYの最小値、最大値を求める
             var xRange = GraphHelper.GetMinMax(data, int.Parse(tbLine1XColum.Text));

@@ -179,8 +179,9 @@ public static class ProjectService
                     f.VirLine_Loc_X = int.Parse(data[11]);
                     f.HorLine_Loc_Y = int.Parse(data[12]);
                     // A colour without a name was written as hex ARGB (Color.Name).
-                    f.virLineColor = int.TryParse(data[13], System.Globalization.NumberStyles.HexNumber, null, out int virArgb) ? Color.FromArgb(virArgb) : Color.FromName(data[13]);
-                    f.horLineColor = int.TryParse(data[14], System.Globalization.NumberStyles.HexNumber, null, out int horArgb) ? Color.FromArgb(horArgb) : Color.FromName(data[14]);
+                    static Color ReadColor(string name) => int.TryParse(name, System.Globalization.NumberStyles.HexNumber, null, out int argb) ? Color.FromArgb(argb) : Color.FromName(name);
+                    f.virLineColor = ReadColor(data[13]);
+                    f.horLineColor = ReadColor(data[14]);
 
                     // Fields 15 to 22 may be absent or unparsable, and each falls back on its own
                     // default, e.g. cX becomes half the player width.
