@@ -199,7 +199,7 @@ namespace avitest04
                 fM[i].formIndex = i;
             }
 
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < cMaxWaveForm; i++)
             {
                 wf[i] = new WaveForm();
                 wf[i].wfindex = i;
@@ -545,7 +545,7 @@ namespace avitest04
             updateTitle();
 
             // Dispose and recreate all WaveForm instances
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < cMaxWaveForm; i++)
             {
                 if (wf[i] != null)
                 {
@@ -555,7 +555,7 @@ namespace avitest04
             }
 
             // Recreate all WaveForm instances
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < cMaxWaveForm; i++)
             {
                 wf[i] = new WaveForm();
                 wf[i].wfindex = i;
@@ -668,7 +668,7 @@ namespace avitest04
                 tb.SetIndicatorPosition();
             }
 
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < cMaxWaveForm; i++)
             {
                 if (wf[i] != null && !wf[i].IsDisposed && wf[i].Visible) // for WaveForm
                 {
@@ -974,8 +974,7 @@ namespace avitest04
         private void PbxPrev10Frame_MouseDown(object sender, MouseEventArgs e)
         {
             SwapButtonImage(PbxPrev10Frame, Properties.Resources._19b);
-            // cPanS is the step multiplier for this button.
-            ControllerTime -= stepTime * cPanS;
+            ControllerTime -= stepTime * 10;
             if (ControllerTime < CheckMinStartTime())
             {
                 ControllerTime = CheckMinStartTime();
@@ -1123,7 +1122,7 @@ namespace avitest04
 
             // Waveform windows are hidden but not disposed, so going back to expert mode keeps
             // their state.
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < cMaxWaveForm; i++)
             {
                 if (wf[i] != null && !wf[i].IsDisposed)
                 {

@@ -394,7 +394,7 @@ namespace avitest04
 
         private void HandleMoveForms(Keys direction)
         {
-            HandleMoveFormsInternal(direction, cPanS);
+            HandleMoveFormsInternal(direction, 10);
         }
 
         private void HandleMoveFormsFine(Keys direction)
@@ -699,7 +699,7 @@ namespace avitest04
             // n ends as the count of visible waveforms minus one, so -1 means none. This loop
             // expects all four slots to be created.
             int n = -1;
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < cMaxWaveForm; i++)
             {
                 if (wf[i].Visible)
                 {
@@ -731,7 +731,7 @@ namespace avitest04
         private void MenuOpenBlankChart_Click(object sender, EventArgs e)
         {
             waveForm = true;
-            for (int n = 0; n < 4; n++)
+            for (int n = 0; n < cMaxWaveForm; n++)
             {
                 if (!wf[n].Visible)
                 {
@@ -768,7 +768,7 @@ namespace avitest04
                 Services.ProjectService.LoadWaveProject(this, ofd.FileName);
             }
             // The line below reduces the time lag for first displaying waveform.
-            for (int n = 0; n < 4; n++)
+            for (int n = 0; n < cMaxWaveForm; n++)
                 if (wf[n] != null && !wf[n].IsDisposed)
                     if (wf[n].usingFlag == true)
                         wf[n].pictureBox1.Refresh(); 
@@ -803,7 +803,7 @@ namespace avitest04
                     case 10000: SetStepTime(1, ms01Menu); break;
                     case 5000: SetStepTime(2, ms02Menu); break;
                     case 2000: SetStepTime(5, ms05Menu); break;
-                    case 1000: SetStepTime(cPanS, ms10TMSI); break;
+                    case 1000: SetStepTime(10, ms10TMSI); break;
                     case 500: SetStepTime(20, ms20Menu); break;
                     case 250: SetStepTime(40, ms40Menu); break;
                     case 120: SetStepTime(41, ms416Menu); break;

@@ -24,7 +24,7 @@ namespace avitest04
             var speedToMenu = new Dictionary<int, (ToolStripMenuItem menu, int interval)>
             {
                 { 5, (pbsSlowMenu, 240) },
-                { cPanS, (pbsModerateMenu, 120) },
+                { 10, (pbsModerateMenu, 120) },
                 { 20, (pbsFastMenu, 30) },
                 { 30, (pbsMaxMenu, 5) }
             };
@@ -43,7 +43,7 @@ namespace avitest04
                 { 1, ms01Menu },
                 { 2, ms02Menu },
                 { 5, ms05Menu },
-                { cPanS, ms10TMSI },
+                { 10, ms10TMSI },
                 { 20, ms20Menu },
                 { 40, ms40Menu },
                 { 41, ms416Menu },
@@ -51,7 +51,7 @@ namespace avitest04
                 { 333, ms333Menu }
             };
 
-            // An unknown step time checks the cPanS item only. stepTime itself is left as it was.
+            // An unknown step time checks the ms10TMSI item only. stepTime itself is left as it was.
             if (timeToMenu.TryGetValue(time, out var selected))
                 selected.Checked = true;
             else
@@ -117,7 +117,7 @@ namespace avitest04
 
         private void ms10TMSI_Click(object sender, EventArgs e)
         {
-            SetStepTime(cPanS, ms10TMSI);
+            SetStepTime(10, ms10TMSI);
         }
 
         private void ms20TMSI_Click(object sender, EventArgs e)
@@ -371,7 +371,7 @@ namespace avitest04
 
 
             //wf4 form wf1 form Fine tune
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < cMaxWaveForm; i++)
             {
                 if (wf[i] == null || wf[i].IsDisposed) continue;
 
@@ -441,7 +441,7 @@ namespace avitest04
 
         private void pbsModerateMenu_Click(object sender, EventArgs e)
         {
-            SetPlaybackSpeed(cPanS);
+            SetPlaybackSpeed(10);
         }
 
         private void pbsFastMenu_Click(object sender, EventArgs e)
@@ -543,7 +543,7 @@ namespace avitest04
 
             if (lastMovedFormExists || lastMovedWaveFormExists)
             {
-                for (int i = 0; i < 4; i++)
+                for (int i = 0; i < cMaxWaveForm; i++)
                 {
                     if (wf[i] != null && !wf[i].IsDisposed)
                     {
@@ -578,7 +578,7 @@ namespace avitest04
                 }
             }
 
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < cMaxWaveForm; i++)
             {
                 if (wf[i] != null && !wf[i].IsDisposed)
                     wf[i].movedFlag = false;
@@ -640,7 +640,7 @@ namespace avitest04
                     lc.Hide();
                 if (mainTrackBar)
                     tb.Hide();
-                for (int i = 0; i < 4; i++)
+                for (int i = 0; i < cMaxWaveForm; i++)
                 {
                     if (wf[i] != null && !wf[i].IsDisposed)
                         if (wf[i].usingFlag == true)
@@ -658,7 +658,7 @@ namespace avitest04
                     lc.Show();
                 if (mainTrackBar)
                     tb.Show();
-                for (int i = 0; i < 4; i++)
+                for (int i = 0; i < cMaxWaveForm; i++)
                 {
                     if (wf[i] != null && !wf[i].IsDisposed)
                         if (wf[i].usingFlag == true)

@@ -57,7 +57,7 @@ namespace avitest04
                 ["TimeUnit"] = v => w._timeUnit = v,
                 ["Visible"] = v => ((Control)w).Visible = bool.Parse(v),
             };
-            for (int i = 0; i < 5; i++)
+            for (int i = 0; i < WaveForm.MaxWaveCount; i++)
             {
                 // The for variable is shared by every iteration, so without this copy each lambda
                 // would see 5 when it runs and write outside the arrays.
@@ -106,9 +106,9 @@ namespace avitest04
         private void tsmiAssociateExtension_Click(object sender, EventArgs e)
         {
             FileAssociateForm dlg = new FileAssociateForm();    //インスタンス生成
-            // The dialog opens offset by cPanL from the controller's top-left corner.
-            dlg.Top = Top + cPanL;
-            dlg.Left = Left + cPanL;
+            // The dialog opens offset by 50 px from the controller's top-left corner.
+            dlg.Top = Top + 50;
+            dlg.Left = Left + 50;
             dlg.ShowDialog();   //フォーム表示
             // A form shown with ShowDialog is not disposed when it closes, so it is released here.
             dlg.Dispose();      //フォームのリソースを解放する
@@ -357,7 +357,7 @@ namespace avitest04
         private IEnumerable<WaveForm> GetAllWaveForms()
         {
             // The wave-form slots are a fixed set of four, whatever their contents.
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < cMaxWaveForm; i++)
             {
                 if (wf[i] != null && !wf[i].IsDisposed)
                     yield return wf[i];
@@ -368,7 +368,7 @@ namespace avitest04
         /// </summary>
         private IEnumerable<WaveForm> GetSelectedWaveForms()
         {
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < cMaxWaveForm; i++)
             {
                 if (wf[i] != null && !wf[i].IsDisposed && wf[i].selectedFlag)
                     yield return wf[i];

@@ -20,7 +20,8 @@ namespace avitest04
         // constant
         public const int cPanS = 10;
         /// <summary>
-        /// Ctrl+Shift with an arrow pans by this many pixels. Ctrl+Alt with an arrow pans by cPanS.
+        /// Ctrl+Shift with an arrow pans by the frame size divided by this. Ctrl+Alt with an arrow
+        /// divides by cPanS.
         /// </summary>
         public const int cPanL = 50;
         /// <summary>
@@ -310,19 +311,18 @@ public static int ControllerTop;
 						// Ctrl+Shift+Right, Alt+Ctrl+Right and Alt+Right are separate entries.
 						// Adding a pair that is already present throws ArgumentException when the
 						// controller is built. For pan, Right and Down pass negative amounts and
-						// Left and Up pass positive ones; the literals -50 and -10 are the
-						// negatives of cPanL and cPanS, so change them together.
+						// Left and Up pass positive ones.
 						_keyActions = new Dictionary<(Keys, Keys), Action>
 		{
 			// arrow
-			{ (Keys.Right,Keys.Control | Keys.Shift), () => HandlePanMovies(true,-50) },
+			{ (Keys.Right,Keys.Control | Keys.Shift), () => HandlePanMovies(true, -cPanL) },
 			{ (Keys.Left,Keys.Control | Keys.Shift) , () => HandlePanMovies(true, cPanL) },         // 50pxel
 			{ (Keys.Up,Keys.Control | Keys.Shift),    () => HandlePanMovies(false, cPanL)},         // 50pxel
-            { (Keys.Down,Keys.Control | Keys.Shift), () => HandlePanMovies(false,-50 ) },            // 50pxel
-            { (Keys.Right,Keys.Alt | Keys.Control), () => HandlePanMovies(true, -10 ) },
+            { (Keys.Down,Keys.Control | Keys.Shift), () => HandlePanMovies(false, -cPanL) },            // 50pxel
+            { (Keys.Right,Keys.Alt | Keys.Control), () => HandlePanMovies(true, -cPanS) },
 			{ (Keys.Left,Keys.Alt | Keys.Control), () => HandlePanMovies(true, cPanS ) },
 			{ (Keys.Up,Keys.Alt | Keys.Control),    () => HandlePanMovies(false, cPanS ) },
-            { (Keys.Down,Keys.Alt | Keys.Control), () => HandlePanMovies(false,-10) },
+            { (Keys.Down,Keys.Alt | Keys.Control), () => HandlePanMovies(false, -cPanS) },
             // Control
             { (Keys.Space,Keys.Control), HandleLoopPlay},
             { (Keys.L,Keys.Control), HandleToggleLargeCounter}, // switch LargeCounter

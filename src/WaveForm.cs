@@ -35,28 +35,28 @@ namespace avitest04
         /// <summary>
         /// All per-series arrays are indexed in parallel by series number 0–4.
         /// </summary>
-        private System.Collections.Generic.List<Plot>[] _plots = new System.Collections.Generic.List<Plot>[5];
+        private System.Collections.Generic.List<Plot>[] _plots = new System.Collections.Generic.List<Plot>[MaxWaveCount];
 
-        public int[] _lineTColumns = new int[5];
+        public int[] _lineTColumns = new int[MaxWaveCount];
 
-        public int[] _lineXColumns = new int[5];
+        public int[] _lineXColumns = new int[MaxWaveCount];
 
-        public int[] _lineYColumns = new int[5];
+        public int[] _lineYColumns = new int[MaxWaveCount];
 
-        public bool[] _plotLine = new bool[5];
+        public bool[] _plotLine = new bool[MaxWaveCount];
 
-        public bool[] _y2Axes = new bool[5];
+        public bool[] _y2Axes = new bool[MaxWaveCount];
 
-        public string[] _legends = new string[5];
+        public string[] _legends = new string[MaxWaveCount];
 
         public System.Collections.Generic.List<float> _data = new System.Collections.Generic.List<float>();
 
-        private PictureBox[] indicators = new PictureBox[5];
+        private PictureBox[] indicators = new PictureBox[MaxWaveCount];
 
         /// <summary>
         /// ClearChart repeats these defaults, so keep the two lists the same.
         /// </summary>
-        public Color[] LineColor = new Color[5]
+        public Color[] LineColor = new Color[MaxWaveCount]
         {
             Color.Black,
             Color.DarkRed,
@@ -797,7 +797,7 @@ namespace avitest04
             _csvFilePath = "";
             _timeUnit = "mSec";
             Text = "Chart:" + (wfindex + 1).ToString();
-            for (int i = 0; i < 5; i++)
+            for (int i = 0; i < MaxWaveCount; i++)
             {
                 LineColor[i] = i switch
                 {
@@ -1018,7 +1018,7 @@ namespace avitest04
                 if (settings.TryGetValue("PlotLine5", out var plotLine5Str))
                     _plotLine[4] = bool.Parse(plotLine5Str);
 
-                for (int i = 0; i < 5; i++)
+                for (int i = 0; i < MaxWaveCount; i++)
                 {
                     // These key names, such as "Line1TColum", must match what the settings writer
                     // produces.

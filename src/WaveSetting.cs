@@ -18,10 +18,10 @@ namespace avitest04
         private int _chPatternMax = 1;
         private string? presetFilePath;
 
-        public TextBox[] TColumn = new TextBox[5];
-        public TextBox[] XColumn = new TextBox[5];
-        public TextBox[] YColumn = new TextBox[5];
-        public TextBox[] Legend = new TextBox[5];
+        public TextBox[] TColumn = new TextBox[WaveForm.MaxWaveCount];
+        public TextBox[] XColumn = new TextBox[WaveForm.MaxWaveCount];
+        public TextBox[] YColumn = new TextBox[WaveForm.MaxWaveCount];
+        public TextBox[] Legend = new TextBox[WaveForm.MaxWaveCount];
 
         public WaveSetting()
         {
