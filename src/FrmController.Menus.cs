@@ -7,7 +7,6 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Windows.Forms;
-using static System.Formats.Asn1.AsnWriter;
 using avitest04.Services;
 using avitest04.Properties;
 
