@@ -2,10 +2,9 @@ namespace avitest04;
 
 public partial class TrackBarForm : Form
 {
-    // SHQ X-position
+    // Timeline X position and length
     int x0;
     int xL;
-    int xE;
 
     public bool combo { get; set; }
     public int shownLocation { get; set; }
@@ -13,9 +12,6 @@ public partial class TrackBarForm : Form
     public TrackBarForm()
     {
         InitializeComponent();
-
-
-        xE = x0 + xL;
 
         // The timeline runs from pixel x0 to x0 + xL. backPanelPict sits at (0,0), so its client
         // coordinates match the form's, and every time-to-pixel mapping here uses these two
@@ -85,16 +81,16 @@ public partial class TrackBarForm : Form
 
         // Linear map from 0..xL pixels to minStartTime..maxEndTime. Example: xL 385, range
         // -1000..2850, px 193 gives 930.
-        double ructl = px / ((double)xL) * (FrmController.maxEndTime - FrmController.minStartTime) + FrmController.minStartTime;
+        double time = px / ((double)xL) * (FrmController.maxEndTime - FrmController.minStartTime) + FrmController.minStartTime;
 
         // This snaps to a multiple of stepTime counted from zero, not from minStartTime. With
         // stepTime 40, 930 becomes 920. Math.Round rounds exact halves to the even multiple.
-        if (ructl % FrmController.stepTime != 0)
-            ructl = Math.Round(ructl / FrmController.stepTime) * FrmController.stepTime;
+        if (time % FrmController.stepTime != 0)
+            time = Math.Round(time / FrmController.stepTime) * FrmController.stepTime;
         // Rounding can pass either end of the range, so the time is kept inside it.
-        ructl = Math.Max(FrmController.minStartTime, Math.Min(ructl, FrmController.maxEndTime));
+        time = Math.Max(FrmController.minStartTime, Math.Min(time, FrmController.maxEndTime));
 
-        FrmController.ControllerTime = (int)ructl;
+        FrmController.ControllerTime = (int)time;
     }
 
     // Paint hands in its own Graphics: the picture box is double-buffered, so lines drawn
@@ -105,113 +101,113 @@ public partial class TrackBarForm : Form
         {
             Graphics g = paintGraphics ?? own!;
             // One major tick per 100 units, which is every 10 ms.
-            int mG = 100;
+            int ticUnit = 100;
 
             // Ticks cover only time 0 to maxEndTime. At least one interval is kept so the spacing
             // below is defined.
-            int intMg = FrmController.maxEndTime / mG;
-            if (intMg == 0)
-                intMg = 1;
+            int majorTicCount = FrmController.maxEndTime / ticUnit;
+            if (majorTicCount == 0)
+                majorTicCount = 1;
 
-            int kkk = 0;
+            int zeroOffset = 0;
 
-            // kkk is the pixel offset of time 0 from x0. Example: range -1000..2850 gives 385 *
-            // 1000 / 3850 = 100.
+            // zeroOffset is the pixel offset of time 0 from x0. Example: range -1000..2850 gives
+            // 385 * 1000 / 3850 = 100.
             if (FrmController.maxEndTime - FrmController.minStartTime != 0)
-                kkk = xL * (-FrmController.minStartTime) / (FrmController.maxEndTime - FrmController.minStartTime);
+                zeroOffset = xL * (-FrmController.minStartTime) / (FrmController.maxEndTime - FrmController.minStartTime);
 
 
-            // Pixels between major ticks. In the example intMg is 28, and this is (385 - 100) /
-            // 28, about 10.2.
-            double intMgp = 1.0 * (xL - kkk) / intMg;
+            // Pixels between major ticks. In the example majorTicCount is 28, and this is
+            // (385 - 100) / 28, about 10.2.
+            double majorTicSpacing = 1.0 * (xL - zeroOffset) / majorTicCount;
 
             // 小刻み線
-            double intMgp2 = intMgp;
-            if (intMgp > 100)
-                intMgp2 = intMgp / 10;
+            double minorTicSpacing = majorTicSpacing;
+            if (majorTicSpacing > 100)
+                minorTicSpacing = majorTicSpacing / 10;
 
-            if (intMgp <= 100 && intMgp > 30)
-                intMgp2 = intMgp / 5;
+            if (majorTicSpacing <= 100 && majorTicSpacing > 30)
+                minorTicSpacing = majorTicSpacing / 5;
 
             // At 30 px or less the minor spacing equals the major spacing, so the minor-tick loop
             // draws nothing.
-            if (intMgp <= 30)
-                intMgp2 = intMgp;
+            if (majorTicSpacing <= 30)
+                minorTicSpacing = majorTicSpacing;
 
             Pen p1;
             p1 = new Pen(Color.DarkSlateGray, 1);
 
             //1直線
-            for (int i = 0; i <= intMg; i++)
+            for (int i = 0; i <= majorTicCount; i++)
             {
                 // Tick 0 is time 0, drawn thicker and in dark red.
-                int ppX = x0 + kkk + (int)(1.0 * intMgp * i);
+                int ticX = x0 + zeroOffset + (int)(1.0 * majorTicSpacing * i);
 
                 if (i == 0)
                 {
                     p1.Width = 4;
                     p1.Color = Color.DarkRed;
 
-                    g.DrawLine(p1, ppX, 15, ppX, 18);
+                    g.DrawLine(p1, ticX, 15, ticX, 18);
                 }
                 else
                 {
                     p1.Width = 2;
                     p1.Color = Color.DarkSlateGray;
 
-                    ppX = x0 + kkk + (int)(1.0 * intMgp * i);
-                    g.DrawLine(p1, ppX, 15, ppX, 17);
+                    ticX = x0 + zeroOffset + (int)(1.0 * majorTicSpacing * i);
+                    g.DrawLine(p1, ticX, 15, ticX, 17);
 
                 }
 
-                for (double ii = intMgp2; ii < intMgp; ii += intMgp2)
+                for (double minorOffset = minorTicSpacing; minorOffset < majorTicSpacing; minorOffset += minorTicSpacing)
                 {
                     p1.Width = 1;
                     p1.Color = Color.DarkSlateGray;
 
-                    int ppX2 = x0 + kkk + (int)(1.0 * (intMgp * i + ii));
+                    int minorTicX = x0 + zeroOffset + (int)(1.0 * (majorTicSpacing * i + minorOffset));
 
-                    if (ppX2 < x0 + xL)
-                        g.DrawLine(p1, ppX2, 15, ppX2, 16);
+                    if (minorTicX < x0 + xL)
+                        g.DrawLine(p1, minorTicX, 15, minorTicX, 16);
                 }
 
-                if (intMg < 16)
+                if (majorTicCount < 16)
                 {
                     // Labels show milliseconds: 100 / 10 * i is the integer 10 * i. As the tick
                     // count grows, only every 2nd (16..31 ticks), 5th (32..63) and so on up to
                     // every 100th tick gets a label.
-                    avitest04.Utilities.MyDraw.DrawStringCenter(g, Math.Round((double)(mG / 10 * i), 1).ToString(), this.Font.FontFamily,
-                        7f, Color.DarkSlateGray, ppX, 2);
+                    avitest04.Utilities.MyDraw.DrawStringCenter(g, Math.Round((double)(ticUnit / 10 * i), 1).ToString(), this.Font.FontFamily,
+                        7f, Color.DarkSlateGray, ticX, 2);
                 }
-                else if (intMg >= 16 && intMg < 32 && i % 2 == 0)
+                else if (majorTicCount >= 16 && majorTicCount < 32 && i % 2 == 0)
                 {
-                    avitest04.Utilities.MyDraw.DrawStringCenter(g, Math.Round((double)(mG / 10 * i), 1).ToString(), this.Font.FontFamily,
-                        7f, Color.DarkSlateGray, ppX, 2);
+                    avitest04.Utilities.MyDraw.DrawStringCenter(g, Math.Round((double)(ticUnit / 10 * i), 1).ToString(), this.Font.FontFamily,
+                        7f, Color.DarkSlateGray, ticX, 2);
                 }
-                else if (intMg >= 32 && intMg < 64 && i % 5 == 0)
+                else if (majorTicCount >= 32 && majorTicCount < 64 && i % 5 == 0)
                 {
-                    avitest04.Utilities.MyDraw.DrawStringCenter(g, Math.Round((double)(mG / 10 * i), 1).ToString(), this.Font.FontFamily,
-                        7f, Color.DarkSlateGray, ppX, 2);
+                    avitest04.Utilities.MyDraw.DrawStringCenter(g, Math.Round((double)(ticUnit / 10 * i), 1).ToString(), this.Font.FontFamily,
+                        7f, Color.DarkSlateGray, ticX, 2);
                 }
-                else if (intMg >= 64 && intMg < 128 && i % 10 == 0)
+                else if (majorTicCount >= 64 && majorTicCount < 128 && i % 10 == 0)
                 {
-                    avitest04.Utilities.MyDraw.DrawStringCenter(g, Math.Round((double)(mG / 10 * i), 1).ToString(), this.Font.FontFamily,
-                        7f, Color.DarkSlateGray, ppX, 2);
+                    avitest04.Utilities.MyDraw.DrawStringCenter(g, Math.Round((double)(ticUnit / 10 * i), 1).ToString(), this.Font.FontFamily,
+                        7f, Color.DarkSlateGray, ticX, 2);
                 }
-                else if (intMg >= 128 && intMg < 256 && i % 20 == 0)
+                else if (majorTicCount >= 128 && majorTicCount < 256 && i % 20 == 0)
                 {
-                    avitest04.Utilities.MyDraw.DrawStringCenter(g, Math.Round((double)(mG / 10 * i), 1).ToString(), this.Font.FontFamily,
-                        7f, Color.DarkSlateGray, ppX, 2);
+                    avitest04.Utilities.MyDraw.DrawStringCenter(g, Math.Round((double)(ticUnit / 10 * i), 1).ToString(), this.Font.FontFamily,
+                        7f, Color.DarkSlateGray, ticX, 2);
                 }
-                else if (intMg >= 256 && intMg < 512 && i % 50 == 0)
+                else if (majorTicCount >= 256 && majorTicCount < 512 && i % 50 == 0)
                 {
-                    avitest04.Utilities.MyDraw.DrawStringCenter(g, Math.Round((double)(mG / 10 * i), 1).ToString(), this.Font.FontFamily,
-                        7f, Color.DarkSlateGray, ppX, 2);
+                    avitest04.Utilities.MyDraw.DrawStringCenter(g, Math.Round((double)(ticUnit / 10 * i), 1).ToString(), this.Font.FontFamily,
+                        7f, Color.DarkSlateGray, ticX, 2);
                 }
-                else if (intMg >= 512 && i % 100 == 0)
+                else if (majorTicCount >= 512 && i % 100 == 0)
                 {
-                    avitest04.Utilities.MyDraw.DrawStringCenter(g, Math.Round((double)(mG / 10 * i), 1).ToString(), this.Font.FontFamily,
-                        7f, Color.DarkSlateGray, ppX, 2);
+                    avitest04.Utilities.MyDraw.DrawStringCenter(g, Math.Round((double)(ticUnit / 10 * i), 1).ToString(), this.Font.FontFamily,
+                        7f, Color.DarkSlateGray, ticX, 2);
                 }
 
             }
@@ -234,17 +230,17 @@ public partial class TrackBarForm : Form
 
         // Each wheel event moves one step whatever the Delta size. Wheel up moves earlier, wheel
         // down later.
-        int stepL = e.Delta > 0 ? 1 : -1;
-        int ll = FrmController.ControllerTime - stepL * FrmController.stepTime;
+        int direction = e.Delta > 0 ? 1 : -1;
+        int time = FrmController.ControllerTime - direction * FrmController.stepTime;
 
         // The result is clamped to the full range but not snapped to the stepTime grid.
-        if (ll < FrmController.minStartTime)
-            ll = FrmController.minStartTime;
+        if (time < FrmController.minStartTime)
+            time = FrmController.minStartTime;
 
-        if (ll > FrmController.maxEndTime)
-            ll = FrmController.maxEndTime;
+        if (time > FrmController.maxEndTime)
+            time = FrmController.maxEndTime;
 
-        FrmController.ControllerTime = ll;
+        FrmController.ControllerTime = time;
 
         SetIndicatorPosition();
     }
@@ -254,10 +250,10 @@ public partial class TrackBarForm : Form
         // Inverse of GetControllerTime. The 1.0 makes the division floating point; integer
         // division would give 0 for any time below maxEndTime. Example: 920 in -1000..2850 gives
         // 20 + 192 = 212.
-        int ppx = x0 + (int)(1.0 * (FrmController.ControllerTime - FrmController.minStartTime)
+        int indicatorX = x0 + (int)(1.0 * (FrmController.ControllerTime - FrmController.minStartTime)
                                   / (FrmController.maxEndTime - FrmController.minStartTime) * xL);
 
-        IndicatorPict.Location = new Point(ppx - 6, IndicatorPict.Location.Y);
+        IndicatorPict.Location = new Point(indicatorX - 6, IndicatorPict.Location.Y);
 
         DrawCounter();
     }
@@ -302,11 +298,11 @@ public partial class TrackBarForm : Form
         this.Refresh();
     }
 
-    // 1) 押下中のキーを保持するコレクション
+    // 押下中のキーを保持するコレクション
     private HashSet<Keys> pressedKeys2 = new HashSet<Keys>();
-    // 2) キーが押下された時刻を記録するDictionary
+    // キーが押下された時刻を記録するDictionary
     private Dictionary<Keys, DateTime> keyPressTimes2 = new Dictionary<Keys, DateTime>();
-    // 3) 長押し判定のしきい値を指定
+    // 長押し判定のしきい値を指定
     private TimeSpan longPressThreshold2 = TimeSpan.FromMilliseconds(300);
 
     private void TrackBarForm_KeyDown(object sender, KeyEventArgs e)
@@ -340,7 +336,7 @@ public partial class TrackBarForm : Form
 
         if (FrmController.expertMode)
         {
-            if ((int)e.KeyCode == (int)Keys.OemOpenBrackets || e.KeyCode == Keys.OemOpenBrackets) // [
+            if (e.KeyCode == Keys.OemOpenBrackets) // [
             {
                 // [ and ] set the loop bounds to the current time. The loop bar is redrawn before
                 // the ticks because of its Refresh.
@@ -349,7 +345,7 @@ public partial class TrackBarForm : Form
                 DrawLoopRange();
                 DrawTics();
             }
-            else if ((int)e.KeyCode == (int)Keys.OemCloseBrackets || e.KeyCode == Keys.OemCloseBrackets) // ]
+            else if (e.KeyCode == Keys.OemCloseBrackets) // ]
             {
                 FrmController.loopEndTime = FrmController.ControllerTime;
 
