@@ -614,7 +614,7 @@ namespace avitest04
             
 
             // Open Bracket
-            if (e.KeyCode == Keys.OemOpenBrackets || (int)e.KeyCode == 219)
+            if (e.KeyCode == Keys.OemOpenBrackets)
             {
                 // Setting a loop mark needs expert mode. This returns from the whole handler.
                 if (!expertMode) return;
@@ -627,7 +627,7 @@ namespace avitest04
                 }
             }
             // Closed Bracket 
-            else if (e.KeyCode == Keys.OemCloseBrackets || (int)e.KeyCode == 221)
+            else if (e.KeyCode == Keys.OemCloseBrackets)
             {
                 if (!expertMode) return;
                 SwapButtonImage(PbxLoopEnd, avitest04.Properties.Resources._06a);

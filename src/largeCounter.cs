@@ -105,16 +105,16 @@ namespace avitest04
                             // ControllerTime counts tenths of a millisecond, so each unit is
                             // scaled to that: "12.5" in mSecond gives 125, in Second 125000, and
                             // in Minute 7500000 (60 × 10000 per minute).
-                            FrmController.ControllerTime = (int)Math.Min(double.Parse(tempStr) * 10, int.MaxValue);
+                            FrmController.ControllerTime = (int)Math.Min(result * 10, int.MaxValue);
                             break;
                         case "Second":
-                            FrmController.ControllerTime = (int)Math.Min(double.Parse(tempStr) * 10000, int.MaxValue);
+                            FrmController.ControllerTime = (int)Math.Min(result * 10000, int.MaxValue);
                             break;
                         case "Minute":
-                            FrmController.ControllerTime = (int)Math.Min(double.Parse(tempStr) * 600000, int.MaxValue);
+                            FrmController.ControllerTime = (int)Math.Min(result * 600000, int.MaxValue);
                             break;
                         default:    // なんらかの理由で不正になった場合には、mSecondで取り出す
-                            FrmController.ControllerTime = (int)Math.Min(double.Parse(tempStr) * 10, int.MaxValue);
+                            FrmController.ControllerTime = (int)Math.Min(result * 10, int.MaxValue);
                             break;
                     }
                     // Like the wheel, a time past either end stops at that end.
@@ -141,14 +141,14 @@ namespace avitest04
             else if (FrmController.expertMode)
             {
 
-                if (e.KeyCode == Keys.OemOpenBrackets || e.KeyCode == Keys.Oem4)
+                if (e.KeyCode == Keys.OemOpenBrackets)
                 {
                     FrmController.loopStartTime = FrmController.ControllerTime;
                     // The loop range is redrawn before the tics.
                     FrmController.tb.DrawLoopRange();
                     FrmController.tb.DrawTics();
                 }
-                else if (e.KeyCode == Keys.OemCloseBrackets || e.KeyCode == Keys.Oem6)
+                else if (e.KeyCode == Keys.OemCloseBrackets)
                 {
                     FrmController.loopEndTime = FrmController.ControllerTime;
                     FrmController.tb.DrawLoopRange();
