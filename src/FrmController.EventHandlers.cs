@@ -106,10 +106,10 @@ namespace avitest04
             // show form and sub forms
             string[] args = Environment.GetCommandLineArgs();
 
-            // 1) hide everything temporarily
+            // hide everything temporarily
             this.Visible = false;
 
-            // 2) “materialize” those two forms without actually showing them yet
+            // “materialize” those two forms without actually showing them yet
             lc.Show();
             lc.Visible = false;
             tb.Show();
@@ -164,7 +164,7 @@ namespace avitest04
                 }
             }
 
-            // 3) show your title banner dialog
+            // show the title banner dialog
             try
             {
                 // With no argument, args[1] throws, and the catch shows the launcher banner. Any
@@ -212,10 +212,10 @@ namespace avitest04
 
             ChangeControllerView();
 
-            // 5) finally show our form (controller + subforms)
+            // finally show the form (controller + subforms)
             this.Visible = true;
 
-            // 6) restore main-track and large-counter
+            // restore main-track and large-counter
             if (mainTrackBar)
             {
                 ShowTrackBar();
@@ -277,38 +277,38 @@ namespace avitest04
             if (!targets.Any()) return;
             if (wheelCount == 0) return;
 
-            foreach (var fM in targets)
+            foreach (var movie in targets)
             {
                 // One wheel notch changes the scale by 0.01. Wheel-up (-1) enlarges it, and the
                 // result is clamped to the range 0.2 to 10.
-                fM.cR -= wheelCount / 100;
-                fM.dirty = true;
-                fM.SwapVideoPath();
+                movie.cR -= wheelCount / 100;
+                movie.dirty = true;
+                movie.SwapVideoPath();
 
-                if (fM.cR > 10) fM.cR = 10;
-                if (fM.cR < 0.2) fM.cR = 0.2;
+                if (movie.cR > 10) movie.cR = 10;
+                if (movie.cR < 0.2) movie.cR = 0.2;
 
-                int threshold = fM.GetTmpVideoThresh();
+                int threshold = movie.GetTmpVideoThresh();
                 // For videos wider than the threshold, each notch only restarts the interaction
                 // timer, so a burst of wheel events produces one redraw after the user stops. The
                 // flag is set under the lock that the timer side shares.
-                if (fM.aviWidth > threshold)
+                if (movie.aviWidth > threshold)
                 {
                     // large video → debounced
-                    lock (fM.interactionLock)
+                    lock (movie.interactionLock)
                     {
-                        fM.pendingScale = true;
-                        fM.interactionTimer.Stop();
-                        fM.interactionTimer.Start();
+                        movie.pendingScale = true;
+                        movie.interactionTimer.Stop();
+                        movie.interactionTimer.Start();
                     }
                 }
                 else
                 {
                     // 小サイズ → 従来どおり即時描画
-                    fM.RefreshFrame(fM.currentFrame);
+                    movie.RefreshFrame(movie.currentFrame);
                 }
 
-                fM.ResetReferencePoints();
+                movie.ResetReferencePoints();
             }
         }
 
@@ -322,36 +322,36 @@ namespace avitest04
             if (!targets.Any()) return;
             if (wheelCount == 0) return;
 
-            foreach (var fM in targets)
+            foreach (var movie in targets)
             {
                 // The angle change is inverted for mirrored images, so the wheel turns the picture
                 // the same way on screen whether or not the image is mirrored.
-                if (fM.mirrorImage)
-                    fM.cA += wheelCount;
+                if (movie.mirrorImage)
+                    movie.cA += wheelCount;
                 else
-                    fM.cA -= wheelCount;
+                    movie.cA -= wheelCount;
 
-                fM.dirty = true;
-                fM.SwapVideoPath();
+                movie.dirty = true;
+                movie.SwapVideoPath();
 
-                int thresh = fM.GetTmpVideoThresh();
-                if (fM.aviWidth > thresh)
+                int thresh = movie.GetTmpVideoThresh();
+                if (movie.aviWidth > thresh)
                 {
                     // large video → debounced
-                    lock (fM.interactionLock)
+                    lock (movie.interactionLock)
                     {
-                        fM.pendingRotate = true;
-                        fM.interactionTimer.Stop();
-                        fM.interactionTimer.Start();
+                        movie.pendingRotate = true;
+                        movie.interactionTimer.Stop();
+                        movie.interactionTimer.Start();
                     }
                 }
                 else
                 {
                     // 小サイズ → 従来どおり即時描画
-                    fM.RefreshFrame(fM.currentFrame);
+                    movie.RefreshFrame(movie.currentFrame);
                 }
 
-                fM.ResetReferencePoints();
+                movie.ResetReferencePoints();
             }
         }
 
@@ -452,14 +452,14 @@ namespace avitest04
                 return;
             }
 
-            var fM = this.fM[openedMovieNumber];
-            fM.aviPath = filePath;
-            fM.Show();
+            var movie = fM[openedMovieNumber];
+            movie.aviPath = filePath;
+            movie.Show();
 
-            fM.virLine = false;
-            fM.horLine = false;
-            fM.deShake = false;
-            fM.isDeshaked = false;
+            movie.virLine = false;
+            movie.horLine = false;
+            movie.deShake = false;
+            movie.isDeshaked = false;
 
             if (autoLayout)
             {
@@ -467,21 +467,21 @@ namespace avitest04
                 // placed relative to it by LayoutAssist.
                 if (openedMovieNumber == 0)
                 {
-                    fM.Width = TmpWidth;
-                    fM.AdjustAspectRatio(LayoutMode);
+                    movie.Width = TmpWidth;
+                    movie.AdjustAspectRatio(LayoutMode);
                 }
                 LayoutAssist(openedMovieNumber);
             }
             else
             {
-                fM.Width = TmpWidth;
-                fM.AdjustAspectRatio(LayoutMode);
+                movie.Width = TmpWidth;
+                movie.AdjustAspectRatio(LayoutMode);
             }
 
-            fM.CheckCpform();
+            movie.CheckCpform();
             // A new movie is shown at the current controller time so that it matches the others
             // right away.
-            fM.RefreshFrame(fM.triggerFrame + (int)Math.Round(ControllerTime * fM.frameRate / 10000.0));
+            movie.RefreshFrame(movie.triggerFrame + (int)Math.Round(ControllerTime * movie.frameRate / 10000.0));
         }
         #endregion
 
@@ -644,22 +644,22 @@ namespace avitest04
         {
             maxEndTime = CheckMaxEndTime();
 
-            foreach (var fM in GetAllMovies())
+            foreach (var movie in GetAllMovies())
             {
-                // Step 1: Get frameRate
-                int frameRate = fM.GetFrameRate();
+                // Get frameRate
+                int frameRate = movie.GetFrameRate();
 
-                // Step 2: Get triggerFrame
-                int triggerFrame = fM.GetTriggerFrame();
+                // Get triggerFrame
+                int triggerFrame = movie.GetTriggerFrame();
 
-                // Step 3: Calculate intervalFrame
+                // Calculate intervalFrame
                 float intervalFrame = 10000f / frameRate;
 
-                // Step 4: Check if it's time to update the frame
+                // Check if it's time to update the frame
                 if (ControllerTime % intervalFrame < intervalFrame)
                 {
-                    // Step 5: Update the frame
-                    fM.RefreshFrame(triggerFrame + (int)Math.Round(ControllerTime * frameRate / 10000.0));
+                    // Update the frame
+                    movie.RefreshFrame(triggerFrame + (int)Math.Round(ControllerTime * frameRate / 10000.0));
                 }
             }
 
@@ -915,17 +915,17 @@ namespace avitest04
             // The movies are jumped straight to their last frame instead of being mapped from
             // time. If that read fails, the frame before it is tried, and after that the movie is
             // left as it is.
-            foreach (var fM in GetAllMovies())
+            foreach (var movie in GetAllMovies())
             {
                 try
                 {
-                    fM.RefreshFrame(fM.aviFrameNumber - 1);
+                    movie.RefreshFrame(movie.aviFrameNumber - 1);
                 }
                 catch
                 {
                     try
                     {
-                        fM.RefreshFrame(fM.aviFrameNumber - 2);
+                        movie.RefreshFrame(movie.aviFrameNumber - 2);
                     }
                     catch
                     {

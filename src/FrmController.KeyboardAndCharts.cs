@@ -745,10 +745,10 @@ namespace avitest04
             }
 
             //no WF is available
-            var mouse = this.Location; 
+            var location = this.Location;
             using (var dialog = new Utilities.CustomDialog("Exceeded Max waveforms Number."))
             {
-                dialog.Location = new Point(mouse.X, mouse.Y - 100);
+                dialog.Location = new Point(location.X, location.Y - 100);
                 dialog.ShowDialog();
             }
         }
@@ -867,14 +867,14 @@ namespace avitest04
         {
             // The chart is made visible and cleared before the dialog opens. If the dialog is
             // cancelled it stays as an empty, in-use chart.
-            var wfToLinux = wf.FirstOrDefault(w => w.Visible == false);
-            if(wfToLinux == null)
+            var freeWaveForm = wf.FirstOrDefault(w => w.Visible == false);
+            if(freeWaveForm == null)
             {
                 //no WF is available
-                var mouse = this.Location; ;
+                var location = this.Location;
                 using (var dialog = new Utilities.CustomDialog("Exceeded Max waveforms Number."))
                 {
-                    dialog.Location = new Point(mouse.X, mouse.Y - 100);
+                    dialog.Location = new Point(location.X, location.Y - 100);
                     dialog.ShowDialog();
                 }
                 return;
@@ -882,8 +882,8 @@ namespace avitest04
 
             waveForm = true;
 
-            wfToLinux.Visible = true;
-            wfToLinux.ClearChart();
+            freeWaveForm.Visible = true;
+            freeWaveForm.ClearChart();
             
             var ofd = new OpenFileDialog
             {
@@ -896,14 +896,14 @@ namespace avitest04
             };
             if (ofd.ShowDialog() == DialogResult.OK)
             {
-                ParseFCSFile(wfToLinux, ofd.FileName);
-                wfToLinux.GetPlotData();
-                wfToLinux.RefreshChart();
+                ParseFCSFile(freeWaveForm, ofd.FileName);
+                freeWaveForm.GetPlotData();
+                freeWaveForm.RefreshChart();
             }
             
-            wfToLinux.StoreFormLocation();
+            freeWaveForm.StoreFormLocation();
 
-            wfToLinux.usingFlag = true;
+            freeWaveForm.usingFlag = true;
         }
     }
 }

@@ -50,12 +50,12 @@ namespace avitest04
                 ["PlotLine3"] = v => w._plotLine[2] = bool.Parse(v),
                 ["PlotLine4"] = v => w._plotLine[3] = bool.Parse(v),
                 ["PlotLine5"] = v => w._plotLine[4] = bool.Parse(v),
-                ["Top"] = v => ((Control)w).Top = int.Parse(v),
-                ["Left"] = v => ((Control)w).Left = int.Parse(v),
-                ["Width"] = v => ((Control)w).Width = int.Parse(v),
-                ["Height"] = v => ((Control)w).Height = int.Parse(v),
+                ["Top"] = v => w.Top = int.Parse(v),
+                ["Left"] = v => w.Left = int.Parse(v),
+                ["Width"] = v => w.Width = int.Parse(v),
+                ["Height"] = v => w.Height = int.Parse(v),
                 ["TimeUnit"] = v => w._timeUnit = v,
-                ["Visible"] = v => ((Control)w).Visible = bool.Parse(v),
+                ["Visible"] = v => w.Visible = bool.Parse(v),
             };
             for (int i = 0; i < WaveForm.MaxWaveCount; i++)
             {
@@ -282,7 +282,7 @@ namespace avitest04
                 }
                 else if (lc.shownLocation == 1)
                 {
-                    lc.Left = Left - lc.Width + borderSize; ;
+                    lc.Left = Left - lc.Width + borderSize;
                 }
             }
             if (tb.Visible && tb.combo) // トラックバー
