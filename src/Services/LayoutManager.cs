@@ -143,8 +143,8 @@ namespace avitest04.Services
                 if (fM[openedMovieNumber - 1].IsDisposed) return;
 
                 var metrics = ScreenMetrics.GetDisplayMetrics(fM[openedMovieNumber - 1]);
-                int displayWidth = metrics.Item2;
-                int displayHeight = metrics.Item3;
+                int displayWidth = metrics.maxRight;
+                int displayHeight = metrics.maxBottom;
 
                 if (displayHeight == 0) displayHeight = lastDisplayHeight;
 
@@ -206,7 +206,7 @@ namespace avitest04.Services
             if (fM == null) return false;
             if (openedMovieNumber < 0) return false;
 
-            Rectangle vScreen = ScreenMetrics.GetDisplayMetrics(fM[openedMovieNumber]).Item1.Bounds;
+            Rectangle vScreen = ScreenMetrics.GetDisplayMetrics(fM[openedMovieNumber]).screen.Bounds;
             Rectangle formRect = new Rectangle(fM[openedMovieNumber].Left, fM[openedMovieNumber].Top, fM[openedMovieNumber].Width, fM[openedMovieNumber].Height);
 
             bool isOut = false;

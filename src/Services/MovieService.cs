@@ -105,14 +105,15 @@ namespace avitest04.Services
         {
             bufferingCancelled = false;
 
-            // The total is counted up front so the progress text can read "(pn/tdn)". Example:
-            // three qualifying movies give "(1/3)", then "(2/3)", then "(3/3)".
-            int tdn = CountDirtyNumber(controller);
+            // The total is counted up front so the progress text can read
+            // "(processedNumber/dirtyNumber)". Example: three qualifying movies give "(1/3)", then
+            // "(2/3)", then "(3/3)".
+            int dirtyNumber = CountDirtyNumber(controller);
 
-            Point L = new Point(controller.Left, controller.Top);
+            Point location = new Point(controller.Left, controller.Top);
 
             // processed counter only increments when we found a movie to process
-            int pn = 0;
+            int processedNumber = 0;
             // The bound is inclusive because OpenedMovieNumber is the highest slot in use, not a
             // count.
             for (int i = 0; i <= controller.OpenedMovieNumber; i++)
@@ -123,14 +124,14 @@ namespace avitest04.Services
                 if (movie == null || movie.IsDisposed) continue;
 
                 int tmpVideoThresh = movie.GetTmpVideoThresh();
-                // This test must stay the same as the one in CountDirtyNumber, or pn could go past
-                // tdn in the progress text.
+                // This test must stay the same as the one in CountDirtyNumber, or processedNumber
+                // could go past dirtyNumber in the progress text.
                 if (movie.aviWidth > tmpVideoThresh && movie.dirty)
                 {
-                    pn++;
+                    processedNumber++;
                     try
                     {
-                        CompressVideo(movie, L, pn, tdn);
+                        CompressVideo(movie, location, processedNumber, dirtyNumber);
                     }
                     catch (Exception ex)
                     {
@@ -182,7 +183,7 @@ namespace avitest04.Services
         /// fails.
         /// </summary>
         public static void StabilizeVideo(List<float> dx, List<float> dy, List<float> da, ref bool isDeshaking,
-            Point L, string inputFilePath)
+            Point location, string inputFilePath)
         {
             if (isDeshaking) return;
             isDeshaking = true;
@@ -199,7 +200,7 @@ namespace avitest04.Services
                 using frmMyMessageBox aviProgressWindow = new frmMyMessageBox();
                 aviProgressWindow.Show();
                 aviProgressWindow.TopMost = true;
-                aviProgressWindow.Location = new Point(L.X, L.Y - aviProgressWindow.Height + 8);
+                aviProgressWindow.Location = new Point(location.X, location.Y - aviProgressWindow.Height + 8);
                 aviProgressWindow.Text = "Stabilizing Progress";
 
                 // 1) Optical Flow ベースでフレーム間の変位(dx,dy,da)を求める
@@ -503,14 +504,14 @@ namespace avitest04.Services
         /// sharpening. On success the movie is marked clean and SwapVideoPath is called. On cancel
         /// the partial file is deleted and the movie stays dirty.
         /// </summary>
-        public static void CompressVideo(frmMovie movie, Point L, int processedNumber, int dirtyNumber)
+        public static void CompressVideo(frmMovie movie, Point location, int processedNumber, int dirtyNumber)
         {
             using (var aviProgressWindow = new frmMyMessageBox())
             {
                 ///////////////////// Add Cancel button
                 aviProgressWindow.Show();
                 aviProgressWindow.TopMost = true;
-                aviProgressWindow.Location = new Point(L.X, L.Y - aviProgressWindow.Height + 8);
+                aviProgressWindow.Location = new Point(location.X, location.Y - aviProgressWindow.Height + 8);
                 aviProgressWindow.Width = 400;
 
                 // create cancel button inside form so user can cancel writing
@@ -601,7 +602,7 @@ namespace avitest04.Services
                         {
                             if (hasGeometry)
                             {
-                                Point2f center = new Point2f((float)movie.cX, (float)movie.cY);
+                                Point2f center = new Point2f(movie.cX, movie.cY);
                                 Point2f[] srcPts = new Point2f[]
                                 {
                             new Point2f(0.0f, 0.0f),
@@ -610,9 +611,9 @@ namespace avitest04.Services
                                 };
                                 Point2f[] dstPts = new Point2f[]
                                 {
-                            new Point2f((float)movie.oX, (float)movie.oY),
-                            new Point2f((float)movie.oX + 1.0f, (float)movie.oY),
-                            new Point2f((float)movie.oX, (float)movie.oY + 1.0f)
+                            new Point2f(movie.oX, movie.oY),
+                            new Point2f(movie.oX + 1.0f, movie.oY),
+                            new Point2f(movie.oX, movie.oY + 1.0f)
                                 };
 
                                 if (movie.mirrorImage)
@@ -797,7 +798,6 @@ namespace avitest04.Services
                     int startTime = FrmController.loopStartTime;
                     int endTime = FrmController.loopEndTime;
                     int step = FrmController.stepTime;
-                    int cTime = FrmController.ControllerTime;
 
                     // output image reused
                     using (Bitmap outBitmap = new Bitmap(exportWidth, exportHeight))

@@ -34,7 +34,7 @@ namespace avitest04.Services
         {
             if (movie == null || controller == null) return;
             var metrics = ScreenMetrics.GetDisplayMetrics(controller);
-            Screen display = metrics.Item1;
+            Screen display = metrics.screen;
 
             movie.Top = display.Bounds.Top;
             movie.Left = display.Bounds.Left;
