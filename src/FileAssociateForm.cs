@@ -74,12 +74,9 @@ namespace avitest04
             // no shortcut or shell notification follows.
             try
             {
-                foreach (var item in list)
+                foreach (var (isChecked, key, progId) in list)
                 {
-                    bool doChg = item.Item1;
-                    string key = item.Item2;
-                    string progId = item.Item3;
-                    if (!doChg) continue;
+                    if (!isChecked) continue;
 
                     using (var extKey = Registry.CurrentUser.CreateSubKey(@"Software\Classes\" + key))
                     {

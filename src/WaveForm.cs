@@ -476,7 +476,7 @@ namespace avitest04
             // move.
             pictureBox1!.Paint -= pictureBox1_Paint;
 
-            float Tmptime = FrmController.ControllerTime;
+            float time = FrmController.ControllerTime;
             for (int i = 0; i < MaxWaveCount; i++)
             {
                 if (!_plotLine[i])
@@ -487,9 +487,9 @@ namespace avitest04
                 bool beforeWaveIsXAxis = true;
                 if (i > 0)
                 {
-                    for (int befwi = 0; befwi < i; befwi++)
+                    for (int earlier = 0; earlier < i; earlier++)
                     {
-                        if (_lineTColumns[befwi] == _lineXColumns[befwi])
+                        if (_lineTColumns[earlier] == _lineXColumns[earlier])
                         {
                             beforeWaveIsXAxis = false;
                             break;
@@ -499,7 +499,7 @@ namespace avitest04
                         continue;
                 }
 
-                SetIndicatorPosition(indicators[i], _plots[i], _lineTColumns[i], _lineXColumns[i], i, Tmptime);
+                SetIndicatorPosition(indicators[i], _plots[i], _lineTColumns[i], _lineXColumns[i], i, time);
                 indicators[i].Visible = true;
             }
 
@@ -507,7 +507,7 @@ namespace avitest04
             pictureBox1.Invalidate();
         }
 
-        private void SetIndicatorPosition(PictureBox indicator, System.Collections.Generic.List<Plot> plots, int tColum, int xColum, int dataColumnIndex, float Tmptime)
+        private void SetIndicatorPosition(PictureBox indicator, System.Collections.Generic.List<Plot> plots, int tColum, int xColum, int dataColumnIndex, float time)
         {
             float currentYMin = _yMinValue;
             float currentYMax = _yMaxValue;
@@ -522,16 +522,16 @@ namespace avitest04
                 // Controller time is divided by 10 to get chart X, and the mouse-down handler
                 // multiplies by 10. Outside the strict X range the cursor line keeps its previous
                 // location.
-                if (Tmptime / 10f > _xMinValue && Tmptime / 10f < _xMaxValue)
+                if (time / 10f > _xMinValue && time / 10f < _xMaxValue)
                 {
-                    indicator.Location = new Point(XValueToPixel(Tmptime / 10f), GraphTop);
+                    indicator.Location = new Point(XValueToPixel(time / 10f), GraphTop);
                 }
             }
             else
             {
                 // The marker goes to the last point, in file order, whose X is at or below the
                 // time. If no point matches, the marker keeps its old location.
-                int matchIndex = plots.FindLastIndex(p => p.X <= Tmptime / 10f);
+                int matchIndex = plots.FindLastIndex(p => p.X <= time / 10f);
                 if (matchIndex >= 0 && matchIndex < plots.Count)
                 {
                     indicator.Location = new Point(XValueToPixel(plots[matchIndex].X), YValueToPixel(plots[matchIndex].Y, currentYMin, currentYMax));
@@ -674,9 +674,9 @@ namespace avitest04
                 return;
             }
 
-            float stepX = 10f;
             float stepY = 10f;
-            float stepT = 10f;
+            float stepY2 = 10f;
+            float stepX = 10f;
             // One wheel notch up (Delta 120) gives -1, and a notch down gives +1. A partial notch
             // from a high-resolution wheel gives a fraction, which the (int) casts on tick counts
             // truncate to 0.
@@ -686,31 +686,24 @@ namespace avitest04
             bool bAlt = (mods & Keys.Alt) == Keys.Alt;
             bool bCtrl = (mods & Keys.Control) == Keys.Control;
 
-            // The primary Y limits use stepX, the Y2 limits use stepY, and the X limits use stepT.
-            // Ctrl+Alt sets only stepX and stepY, so the X limits keep stepping by 10.
+            // Ctrl+Alt sets only stepY and stepY2, so the X limits keep stepping by 10.
             if (bCtrl && bAlt)
             {
-                stepX = stepY = 0.01f;
+                stepY = stepY2 = 0.01f;
             }
             else if (bAlt)
             {
-                float val = 0.1f;
-                stepY = val;
-                stepX = val;
-                stepT = val;
+                stepY = stepY2 = stepX = 0.1f;
             }
             else if (bCtrl)
             {
-                float val = 1.0f;
-                stepY = val;
-                stepX = val;
-                stepT = val;
+                stepY = stepY2 = stepX = 1.0f;
             }
 
             switch (_mSelectedLocation)
             {
                 case 2:
-                    _yMaxValue += changeRate * stepX;
+                    _yMaxValue += changeRate * stepY;
                     // A limit that crosses the other one is pushed back to a nonzero width.
                     // Example: min 0 gives max 0.000001, and min -100 gives max about -90. This
                     // keeps the ranges away from the 1e-8 fallback in the pixel mappings.
@@ -718,17 +711,17 @@ namespace avitest04
                         _yMaxValue = _yMinValue + Math.Abs(_yMinValue) / 10f + 0.000001f;
                     break;
                 case 3:
-                    _yMinValue -= changeRate * stepX;
+                    _yMinValue -= changeRate * stepY;
                     if (_yMinValue >= _yMaxValue)
                         _yMinValue = _yMaxValue - Math.Abs(_yMaxValue) / 10f - 0.000001f;
                     break;
                 case 4:
-                    _xMinValue += changeRate * stepT;
+                    _xMinValue += changeRate * stepX;
                     if (_xMinValue >= _xMaxValue)
                         _xMinValue = _xMaxValue - Math.Abs(_xMaxValue) / 10f - 0.000001f;
                     break;
                 case 5:
-                    _xMaxValue += changeRate * stepT;
+                    _xMaxValue += changeRate * stepX;
                     if (_xMaxValue <= _xMinValue)
                         _xMaxValue = _xMinValue + Math.Abs(_xMinValue) / 10f + 0.000001f;
                     break;
@@ -743,12 +736,12 @@ namespace avitest04
                     if (_xTics < 1) _xTics = 1;
                     break;
                 case 8:
-                    _yMaxValue2 += changeRate * stepY;
+                    _yMaxValue2 += changeRate * stepY2;
                     if (_yMaxValue2 <= _yMinValue2)
                         _yMaxValue2 = _yMinValue2 + Math.Abs(_yMinValue2) / 10f + 0.000001f;
                     break;
                 case 9:
-                    _yMinValue2 -= changeRate * stepY;
+                    _yMinValue2 -= changeRate * stepY2;
                     if (_yMinValue2 >= _yMaxValue2)
                         _yMinValue2 = _yMaxValue2 - Math.Abs(_yMaxValue2) / 10f - 0.000001f;
                     break;

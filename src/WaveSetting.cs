@@ -393,8 +393,8 @@ namespace avitest04
         {
             // Known spellings map to the three canonical units, with "m" taken as minutes.
             // Example: " MS " becomes "mSec".
-            string tu = tbTimeUnit.Text.Trim().ToLower();
-            switch (tu)
+            string unit = tbTimeUnit.Text.Trim().ToLower();
+            switch (unit)
             {
                 case "msec":
                 case "ms":
@@ -412,7 +412,7 @@ namespace avitest04
                 default:
                     // Any other unit is kept, trimmed and lowercased. Example: "Hour" becomes
                     // "hour".
-                    tbTimeUnit.Text = tu;
+                    tbTimeUnit.Text = unit;
                     break;
             }
         }

@@ -18,8 +18,8 @@ namespace avitest04
         [STAThread]
         static void Main(string[] args)
         {
-            string sMyDocumnetPath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments);
-            string sInfoPath = Path.Combine(sMyDocumnetPath, "XFormViwer.info");
+            string sMyDocumentPath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments);
+            string sInfoPath = Path.Combine(sMyDocumentPath, "XFormViwer.info");
             string sReadDir = "";
             //読み込みパスファイル
             if ( System.IO.File.Exists(sInfoPath) == true ) {
@@ -27,13 +27,13 @@ namespace avitest04
             }
             //読み込みパスファイルから読めない場合はマイドキュメントから
             if( string.IsNullOrWhiteSpace(sReadDir) ){
-                sReadDir = sMyDocumnetPath;
+                sReadDir = sMyDocumentPath;
             }
 
             // Extension matching ignores case, so ".MP4" also counts.
-            var IsTargetExts = new HashSet<string>(StringComparer.OrdinalIgnoreCase) { ".avi", ".mp4", ".m4v", ".fvp" };
+            var targetExts = new HashSet<string>(StringComparer.OrdinalIgnoreCase) { ".avi", ".mp4", ".m4v", ".fvp" };
 
-            var files = args.Where(a => IsTargetExts.Contains(Path.GetExtension(a))).ToList();
+            var files = args.Where(a => targetExts.Contains(Path.GetExtension(a))).ToList();
 
             // The queue is written before the instance check so a running instance can pick up
             // these files; with no supported files, nothing is written.
@@ -47,7 +47,7 @@ namespace avitest04
 
             // The running instance holds a lock on this file until it exits, so of several launches
             // at the same moment only the first to take it runs; the others leave their queue to it.
-            instanceLock = new FileStream(Path.Combine(sMyDocumnetPath, "XFormViewer.lock"), FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.ReadWrite);
+            instanceLock = new FileStream(Path.Combine(sMyDocumentPath, "XFormViewer.lock"), FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.ReadWrite);
             try { instanceLock.Lock(0, 1); }
             catch (IOException) {
                 //起動していたら何もしない
