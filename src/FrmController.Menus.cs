@@ -301,20 +301,19 @@ namespace avitest04
             {
                 tb.Visible = true;
                 tb.Left = this.Left;
-                // This local border size shadows the field of the same name within this method.
-                int borderSize = SystemInformation.BorderSize.Width;
+                int systemBorder = SystemInformation.BorderSize.Width;
 
                 var formScreen = Screen.FromControl(this);
                 // When this form's bottom is within 40 px of the working-area bottom, the track
                 // bar sits above the form instead of below it, so it stays on screen.
                 if (this.Bottom - formScreen.WorkingArea.Bottom < 40 && this.Bottom - formScreen.WorkingArea.Bottom > -40)
                 {
-                    tb.Top = this.Top - tb.Height + 2 * borderSize + 4;
+                    tb.Top = this.Top - tb.Height + 2 * systemBorder + 4;
                     tb.shownLocation = 0;
                 }
                 else
                 {
-                    tb.Top = this.Bottom - 2 * borderSize - 4;
+                    tb.Top = this.Bottom - 2 * systemBorder - 4;
                     tb.shownLocation = 1;
                 }
 
