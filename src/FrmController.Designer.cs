@@ -38,7 +38,7 @@ partial class FrmController
         addProjectFileMenu = new System.Windows.Forms.ToolStripMenuItem();
         toolStripSeparator2 = new System.Windows.Forms.ToolStripSeparator();
         exportProjectAsPngMenu = new System.Windows.Forms.ToolStripMenuItem();
-        exporProjectTmp4Menu = new System.Windows.Forms.ToolStripMenuItem();
+        exportProjectAsMp4Menu = new System.Windows.Forms.ToolStripMenuItem();
         toolStripSeparator5 = new System.Windows.Forms.ToolStripSeparator();
         MenuOpenPlotForm = new System.Windows.Forms.ToolStripMenuItem();
         MenuOpenBlankChart = new System.Windows.Forms.ToolStripMenuItem();
@@ -324,7 +324,7 @@ partial class FrmController
         PbxProportionalEnlarge.Visible = false;
         PbxProportionalEnlarge.MouseDown += new System.Windows.Forms.MouseEventHandler(PbxProportionalEnlarge_MouseDown);
         PbxProportionalEnlarge.MouseUp += new System.Windows.Forms.MouseEventHandler(PbxProportionalEnlarge_MouseUp);
-        fileMenu.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] { openAVIFileMenu, duplicateVideoFileMenu, MenuShowClosedVideo, clearProjectMenu, toolStripSeparator11, openProjectFileMenu, saveProjectFileMenu, addProjectFileMenu, toolStripSeparator2, exportProjectAsPngMenu, exporProjectTmp4Menu, toolStripSeparator5, MenuOpenPlotForm, MenuSaveWaveForm, toolStripSeparator3, quitMenu });
+        fileMenu.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] { openAVIFileMenu, duplicateVideoFileMenu, MenuShowClosedVideo, clearProjectMenu, toolStripSeparator11, openProjectFileMenu, saveProjectFileMenu, addProjectFileMenu, toolStripSeparator2, exportProjectAsPngMenu, exportProjectAsMp4Menu, toolStripSeparator5, MenuOpenPlotForm, MenuSaveWaveForm, toolStripSeparator3, quitMenu });
         fileMenu.Name = "fileMenu";
         fileMenu.Size = new System.Drawing.Size(51, 19);
         fileMenu.Text = "File(&F)";
@@ -367,10 +367,10 @@ partial class FrmController
         exportProjectAsPngMenu.Size = new System.Drawing.Size(233, 22);
         exportProjectAsPngMenu.Text = "Export Project as Png File(&P)";
         exportProjectAsPngMenu.Click += new System.EventHandler(exportProjectAsPngMenu_Click);
-        exporProjectTmp4Menu.Name = "exporProjectTmp4Menu";
-        exporProjectTmp4Menu.Size = new System.Drawing.Size(233, 22);
-        exporProjectTmp4Menu.Text = "Export Project as Movie File(&E)";
-        exporProjectTmp4Menu.Click += new System.EventHandler(exportProjectAsMp4TMSI_Click);
+        exportProjectAsMp4Menu.Name = "exportProjectAsMp4Menu";
+        exportProjectAsMp4Menu.Size = new System.Drawing.Size(233, 22);
+        exportProjectAsMp4Menu.Text = "Export Project as Movie File(&E)";
+        exportProjectAsMp4Menu.Click += new System.EventHandler(exportProjectAsMp4TMSI_Click);
         toolStripSeparator5.Name = "toolStripSeparator5";
         toolStripSeparator5.Size = new System.Drawing.Size(230, 6);
         MenuOpenPlotForm.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] { MenuOpenBlankChart, tsmiOpenFCS, MenuOpenFWPFiles });

@@ -1102,7 +1102,7 @@ namespace avitest04
 
             SetControllerLayout(viewModeExpert);
 
-            exporProjectTmp4Menu.Enabled = true;
+            exportProjectAsMp4Menu.Enabled = true;
             exportProjectAsPngMenu.Enabled= true;
             MenuOpenPlotForm.Enabled = true;
             MenuSaveWaveForm.Enabled = true;
@@ -1115,7 +1115,7 @@ namespace avitest04
 
             SetControllerLayout(viewModeSimple);
 
-            exporProjectTmp4Menu.Enabled = false;
+            exportProjectAsMp4Menu.Enabled = false;
             exportProjectAsPngMenu.Enabled = false;
             MenuOpenPlotForm.Enabled = false;
             MenuSaveWaveForm.Enabled = false;

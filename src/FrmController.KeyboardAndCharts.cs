@@ -183,19 +183,19 @@ namespace avitest04
                 // mode.
                 if (openedMovieNumber > -1)
                 {
-                    exporProjectTmp4Menu.Enabled = true;
+                    exportProjectAsMp4Menu.Enabled = true;
                     exportProjectAsPngMenu.Enabled = true;
 
                 }
                 else
                 {
-                    exporProjectTmp4Menu.Enabled = false;
+                    exportProjectAsMp4Menu.Enabled = false;
                     exportProjectAsPngMenu.Enabled = false;
                 }
             }
             else
             {
-                exporProjectTmp4Menu.Enabled = false;
+                exportProjectAsMp4Menu.Enabled = false;
                 exportProjectAsPngMenu.Enabled = false;
             }
 

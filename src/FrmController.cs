@@ -211,7 +211,7 @@ public static int ControllerTop;
 		private ToolStripMenuItem saveProjectFileMenu;
 		private ToolStripMenuItem addProjectFileMenu;
 		private ToolStripSeparator toolStripSeparator5;
-		private ToolStripMenuItem exporProjectTmp4Menu;
+		private ToolStripMenuItem exportProjectAsMp4Menu;
 		private ToolStripMenuItem exportProjectAsPngMenu;
 		private ToolStripSeparator toolStripSeparator3;
 		private ToolStripMenuItem clearProjectMenu;
