@@ -316,9 +316,9 @@ public static int ControllerTop;
 		{
 			// arrow
 			{ (Keys.Right,Keys.Control | Keys.Shift), () => HandlePanMovies(true, -cPanL) },
-			{ (Keys.Left,Keys.Control | Keys.Shift) , () => HandlePanMovies(true, cPanL) },         // 50pxel
-			{ (Keys.Up,Keys.Control | Keys.Shift),    () => HandlePanMovies(false, cPanL)},         // 50pxel
-            { (Keys.Down,Keys.Control | Keys.Shift), () => HandlePanMovies(false, -cPanL) },            // 50pxel
+			{ (Keys.Left,Keys.Control | Keys.Shift) , () => HandlePanMovies(true, cPanL) },
+			{ (Keys.Up,Keys.Control | Keys.Shift),    () => HandlePanMovies(false, cPanL)},
+            { (Keys.Down,Keys.Control | Keys.Shift), () => HandlePanMovies(false, -cPanL) },
             { (Keys.Right,Keys.Alt | Keys.Control), () => HandlePanMovies(true, -cPanS) },
 			{ (Keys.Left,Keys.Alt | Keys.Control), () => HandlePanMovies(true, cPanS ) },
 			{ (Keys.Up,Keys.Alt | Keys.Control),    () => HandlePanMovies(false, cPanS ) },
